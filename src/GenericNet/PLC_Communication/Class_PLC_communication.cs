@@ -1,0 +1,10 @@
+namespace GenericNet.Model.PLC_Communication
+{
+    class Class_PLC_communication
+    {
+
+        public Class_PLC_communication() { }
+
+    }
+
+}
