@@ -9,23 +9,15 @@ using System.Windows.Forms.VisualStyles;
 using System.Diagnostics;
 using Configuratore_XC3.ViewModel;
 using System.Windows;
-using Configuratore_CX3;
 using Configuratore_XC3;
 using GenericNet.Model.Serial_communication;
-using GenericNet.Model.Parameters;
 using GenericNet.Model.Node;
-using GenericNet.Model.Tcp_ipcommunication;
 using Configuratore_XC3.Model.Common;
 using System.Reflection;
-using Configuratore_XC3.Model.Transaction;
-using GenericNet.Model.Scanner;
 using GenericNet.Model.Network;
 using GenericNet.Model.Tree;
-using Configuratore_XC3.Model.CX3;
 using System.Windows.Threading;
-using GenericNet.Model.IONode;
 using Microsoft.Win32;
-using Configuratore_CX3.Model.Profiles;
 
 
 namespace GenericNet.ViewModel

@@ -1,5 +1,4 @@
 using System;
-using CX_series_Configurator;
 using System.Windows.Controls;
 using System.Windows;
 using System.Runtime.CompilerServices;

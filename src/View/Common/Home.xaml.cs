@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using GenericNet.ViewModel;
-using XMLOperation_NS;
 using Newtonsoft.Json.Linq;
 using Configuratore_XC3.Model.Common;
 using System.Windows.Controls.Primitives;

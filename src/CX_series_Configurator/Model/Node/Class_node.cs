@@ -432,5 +432,27 @@ namespace GenericNet.Model.Node
 
         }
 
+        // names and flags of the registers every node has
+        private void textCommonReg()
+        {
+            string[] names = { "ID", "ADDRESS_DEVICE", "NETWORK_ID", "NADDR_SIZE", "NBIT_IN", "NBIT_OUT", "NBIT_IN_OFFSET", "NBIT_OUT_OFFSET", "STATUS", "HWFW_REV" };
+            for (int i = 0; i < names.Length && i < _RegsDescr.Length; i++)
+            {
+                _RegsDescr[i] = names[i];
+                _RegsFlags[i] = (UInt16)(i < Convert.ToInt32(eKreg_common.K_TBL_REG_STATUS) ? EN_NODEREGS_Flags.NetSpixReg : EN_NODEREGS_Flags.StatusReg);
+            }
+        }
+
+        // names and flags of the output mapping registers, as many as the node's register array holds
+        private void textIOMATRIXReg()
+        {
+            int first = Convert.ToInt32(eKreg_common.IOMATRIX_REGISTERS);
+            for (int i = first; i < _RegsDescr.Length && i < first + Convert.ToInt32(eKreg_common.IOMATRIX_REGISTERS_N); i++)
+            {
+                _RegsDescr[i] = "MAPPING_CHANNEL_" + (i - first);
+                _RegsFlags[i] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
+            }
+        }
+
     }
 }

@@ -10,11 +10,8 @@ using log4net;
 using GenericNet.Model.Network;
 using GenericNet.Model.Node;
 using GenericNet.Model.Serial_communication;
-using GenericNet.Model.CX.CX10;
-using GenericNet.Model.CX.CX20;
 using GenericNet.Model.User_interface;
 using GenericNet.ViewModel;
-using Configuratore_CX3.HelperClass;
 using Configuratore_CX3.ViewModel;
 
 namespace Configuratore_XC3.ViewModel

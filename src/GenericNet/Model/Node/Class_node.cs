@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Configuratore_XC3.ViewModel;
-using CX_series_Configurator.CustomControl;
 
 namespace GenericNet.Model.Node
 {

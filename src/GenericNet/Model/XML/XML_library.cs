@@ -638,7 +638,7 @@ namespace GenericNet.Model.XML
         #endregion
 
         #region Addparameters in the table with lookup, edit only
-        public object Add_parameters(object TableParam, string type, string nodo_sel, int level_current_user, int off_line)
+        public dynamic Add_parameters(object TableParam, string type, string nodo_sel, int level_current_user, int off_line)
         {
             if (nodo_sel.Contains("ME3-0800-DC")) { nodo_sel = "ME3-0800-DC"; }
             if (nodo_sel.Contains("ME3-0400-DC")) { nodo_sel = "ME3-0400-DC"; }

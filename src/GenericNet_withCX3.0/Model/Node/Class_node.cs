@@ -250,6 +250,68 @@ namespace GenericNet.Model.Node
         }
 
         /// <summary>
+        /// Shows the value of a register that several rows share (the inverse of multipleWrite and multipleWriteAn):
+        /// each row takes its field of the register, starting at bit "splitting"
+        /// </summary>
+        public Tuple<ObservableCollection<List<Register>>, int> MultipleHexToHuman(int key, ObservableCollection<List<Register>> Registers, int SelectedIndex, Dictionary<string, string> dict_readRegs, int count_register, int count, string valueFilterGlobalDO)
+        {
+            Class_utility cu = new Class_utility();
+            int first = SelectedIndex;
+            int regValue = 0;
+            if (dict_readRegs.ContainsKey(Registers[first][0].code_register))
+                regValue = int.Parse(dict_readRegs[Registers[first][0].code_register], NumberStyles.HexNumber);
+            string binary = cu.format_binary(Convert.ToString(regValue & 0xFFFF, 2));
+
+            for (; SelectedIndex < first + count_register && SelectedIndex < Registers.Count; SelectedIndex++)
+            {
+                Register row = Registers[SelectedIndex][0];
+                int lsb = 0;
+                int.TryParse(row.splitting, out lsb);
+                string item = null;
+
+                if (row.range.Contains("CHECK"))
+                {
+                    for (int i = 0; i < row.dictReg_chk.Count; i++)
+                        row.dictReg_chk[i].IsChecked = ((regValue >> (lsb + i)) & 1) == 1;
+                }
+                else if (row.range.Contains("RADIO"))
+                    row.dictReg_radio[0].IsChecked = ((regValue >> lsb) & 1) == 1;
+                else if (row.label != null && row.label.Contains("bit"))
+                    item = (regValue & 0x4000) != 0 ? "16 bit" : (regValue & 0x2000) != 0 ? "12 bit" : "8 bit";
+                else if (row.label != null && row.label != "")
+                    row.value = row.label.Split(';')[((regValue >> lsb) & 1) == 1 ? 0 : 1];
+                else if (row.maintenance == "YES" && row.list_value[0] != "")
+                {
+                    int channel = SelectedIndex - first;
+                    item = ((regValue >> (channel + 8)) & 1) == 0 ? "Disable" : ((regValue >> channel) & 1) == 1 ? "Safe ON" : "Safe OFF";
+                }
+                else if (row.list_value[0] != "")
+                {
+                    int width = row.cntInterno == 3 ? 4 : row.cntInterno == 1 ? 3 : Convert.ToString(row.list_value.Count(v => v != null) - 1, 2).Length;
+                    string field = binary.Substring(16 - lsb - width, width);
+                    int index = row.cntInterno == 3 ? Convert.ToInt32(cu.convertBinaryActivationTimeToIndex(field)) : Convert.ToInt32(field, 2);
+                    item = row.list_value[index];
+                }
+                else if (row.convert == "YES")
+                    row.value = Math.Round(Convert.ToDouble(regValue) * 3.3 / 4095 * 11, 2).ToString();
+                else
+                {
+                    int width = Convert.ToString(Convert.ToInt32(Math.Abs(Convert.ToDouble(row.range.Split(';').Last()))), 2).Length;
+                    string field = cu.getValueFromBinary(binary, 16 - lsb - width, 15 - lsb);
+                    row.value = row.range.Contains("-") ? GetIntegerFromBinaryString(Convert.ToString(Convert.ToInt32(field), 2), width).ToString() : field;
+                }
+
+                if (item != null)
+                {
+                    row.value = item;
+                    row.GetItemSel = item;
+                }
+            }
+
+            return Tuple.Create(Registers, SelectedIndex);
+        }
+
+        /// <summary>
         /// Get a signed integer from a binary string
         /// </summary>
         /// <param name="binary">the binary string (eg. "11111111111111111111111111010111")</param>

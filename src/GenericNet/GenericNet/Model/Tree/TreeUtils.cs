@@ -8,11 +8,9 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
-using GenericNet.Model.Logger;
 using GenericNet.Model.Network;
 using GenericNet.Model.Node;
 using GenericNet.Model.Serial_communication;
-using GenericNet.Model.Logger;
 using Configuratore_XC3.Model.Tree;
 using Configuratore_XC3.Model.Common;
 

@@ -2,13 +2,11 @@ using System;
 using System.Windows;
 using System.IO;
 using System.Windows.Controls;
-using GenericNet.Model.Logger;
 using GenericNet.Model.Network;
 using GenericNet.Model.Node;
 using GenericNet.Model.Serial_communication;
 using Configuratore_XC3.Model.Tree;
 using Configuratore_XC3.Model.Common;
-using GenericNet.Model.Logger;
 
 
 

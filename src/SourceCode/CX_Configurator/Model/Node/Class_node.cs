@@ -15,7 +15,7 @@ namespace GenericNet.Model.Node
     /// <summary>
     /// creo la classe nodo per la memorizzazione delle informazioni di ogni nodo individuato
     /// </summary>
-    public class Class_node 
+    public partial class Class_node
     {
         public string[] _RegsDescr;
         public ushort[] _RegsValue;
@@ -26,8 +26,6 @@ namespace GenericNet.Model.Node
         private Int64 Val;
 
 
-        public byte[] ByteInput;
-        public byte[] ByteOutput;
 
 
         #region Attributes

@@ -1,4 +1,3 @@
-using GenericNet.Utils_;
 using Configuratore_XC3.Model.Common;
 
 namespace GenericNet.Model.Node
