@@ -12,7 +12,7 @@ namespace Configuratore_XC3.ViewModel
             _action = action;
         }
 
-        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public event EventHandler CanExecuteChanged;
 
         public bool CanExecute(object parameter)
         {

@@ -20,38 +20,23 @@ namespace Configuratore_XC3.Model.IOFile
             node = "";
             foreach (TreeViewItemNode tnc in tv[0].Children)
             {
-                node = "NODO: " + tnc.Name + "\n";
+                node = "N0*" + tnc.Name + "\n";
                 sw.Write(node);                                              
                 saveNodeCSV(tnc,ref node, 0,sw);
             }            
             sw.Close();            
         }
 
+        // one line a child: N<index of its parent>*<name>, as Import_CSV_tree reads it back
         private void saveNodeCSV(TreeViewItemNode tnc, ref string csvData, int depth,StreamWriter sr)
         {
-            if (tnc.Children.Count > 0)
+            foreach (var items in tnc.Children)
             {
-                foreach (var items in tnc.Children)
-                {
-                    if (items.Children.Count > 0)
-                    {
-                        csvData = "NODO: " + items.Name + "\n";
-                        sr.Write(csvData);
-                        csvData = "/NODO \n";                        
-                        saveNodeCSV(items, ref csvData, (depth + 1), sr);
-                    }
-                    else
-                    {
-                        csvData = "N" + tnc.Name.Split('_')[1] + "*" + tnc.Name + "\n";
-                        sr.Write(csvData);
-                    }
-                }
-            }
-            else
-            {
-                csvData = "N" + tnc.Name.Split('_')[1] + "*" + tnc.Name + "\n";
+                csvData = "N" + tnc.Name.Split('_')[1] + "*" + items.Name + "\n";
                 sr.Write(csvData);
-            }            
+                if (items.Children.Count > 0)
+                    saveNodeCSV(items, ref csvData, (depth + 1), sr);
+            }
         }
         #endregion
 
@@ -325,7 +310,7 @@ namespace Configuratore_XC3.Model.IOFile
                             }
                         }
                         indice_linea = indice_linea + 1;
-                        LoadTreeviewData(tr, node_tree, str, indice_linea, res, tr2, fileName);
+                        LoadTreeviewData(tr, node_tree, str, indice_linea, res, tr.Children[this.index], fileName);
                         
 
                     }

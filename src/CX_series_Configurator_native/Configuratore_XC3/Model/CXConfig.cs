@@ -64,12 +64,14 @@ namespace Configuratore_XC3.Model.Node
 
         public UInt16[,] CxConfigRegs;
 
+        public CxPaarm CxPars;
+
         public bool decode()
         {
             int iCpu = 0;
             int iTreeNodMax = 512;
             int iDummyMax = 64;
-            CxPaarm CxPars = new CxPaarm();
+            CxPars = new CxPaarm();
             int i;
             iCpu = 0;
             //CX3 data

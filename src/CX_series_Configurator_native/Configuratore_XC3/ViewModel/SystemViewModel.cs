@@ -608,11 +608,12 @@ namespace Configuratore_XC3.ViewModel
         public void LoadCX3()
         {
             CxConfig = serialCommunication.EEPROM_load(CxConfig, EnableLog);
-            if (CxConfig == null)
+            if (CxConfig == null || CxConfig.CxConfig == null)
             {
                 MessageBox.Show("Error in the loading configuration operation");
                 return;
             }
+            CxConfig.decode();
             serialCommunication.ReadParam_CPU(CPU, EnableLog);
             MessageBox.Show("Load succesfully executed");
             logger.Debug("Loading configuration from CPU");

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using Configuratore_XC3.Model.IOFile;
+using Configuratore_XC3.Model.Tree;
+using GenericNet.Model.Network;
+using GenericNet.Model.Node;
+using GenericNet.Model.Tree;
+using GenericNet.Model.XML;
+using Xunit;
+
+namespace GenericNet.Tests
+{
+    public class FileTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "genericnet-" + Guid.NewGuid().ToString("N"));
+
+        public FileTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        public static ObservableCollection<TreeViewItemNode> DeviceTree()
+        {
+            Class_CPU cpu = new Class_CPU();
+            cpu.DataTree = new TreeViewItemNode();
+            return new ObservableCollection<TreeViewItemNode> { cpu.check_response(CpuTreeTests.TreeAnswer, cpu, new Class_network(), new Class_node()).Item1 };
+        }
+
+        [Fact]
+        public void TreeExportedToXmlImportsAsTheSameTree()
+        {
+            var tree = DeviceTree();
+            string file = Path.Combine(dir, "tree.xml");
+            new XML_library().exportToXml(tree, file);
+
+            var imported = new XML_library().Import_XML_tree(file, new ObservableCollection<TreeViewItemNode>());
+
+            Assert.Equal(tree[0].Name, imported[0].Name);
+            Assert.Equal("ME3-0004-DL_3", imported[0].Children[2].Children[0].Name);
+            Assert.True(new TreeUtils().CompareTreeNodes(tree[0], imported[0]).Item1);
+        }
+
+        [Fact]
+        public void TreeExportedToCsvImportsWithTheSameNodes()
+        {
+            var tree = DeviceTree();
+            string file = Path.Combine(dir, "tree.csv");
+            new Class_IOFile().ExportToCSV(tree, file);
+
+            var imported = new Class_IOFile().Import_CSV_tree(file, new ObservableCollection<TreeViewItemNode>());
+
+            Assert.Equal(new[] { "N0*Master_0", "N0*ME3-0800-DC_1", "N0*CX99-0-0_2", "N2*ME3-0004-DL_3" }, File.ReadAllLines(file));
+            Assert.Equal(3, imported[0].Children.Count);
+            Assert.Equal("ME3-0004-DL_3", imported[0].Children[2].Children[0].Name);
+            Assert.True(new TreeUtils().CompareTreeNodes(tree[0], imported[0]).Item1);
+        }
+
+        [Fact]
+        public void CompareTreeNodesNamesTheFirstDifference()
+        {
+            var device = DeviceTree()[0];
+            var missing = DeviceTree()[0];
+            missing.Children.RemoveAt(2);
+            var different = DeviceTree()[0];
+            different.Children[1].Name = "ME3-0400-DC_1";
+
+            var same = new TreeUtils().CompareTreeNodes(device, DeviceTree()[0]);
+            var lessInDevice = new TreeUtils().CompareTreeNodes(missing, device);
+            var lessInReference = new TreeUtils().CompareTreeNodes(device, missing);
+            var other = new TreeUtils().CompareTreeNodes(device, different);
+
+            Assert.True(same.Item1);
+            Assert.False(lessInDevice.Item1);
+            Assert.Equal(new[] { "Missing node", "CX99-0-0" }, lessInDevice.Item2);
+            Assert.Equal(new[] { "CX99-0-0", "Missing node" }, lessInReference.Item2);
+            Assert.False(other.Item1);
+            Assert.Equal(new[] { "ME3-0800-DC", "ME3-0400-DC" }, other.Item2);
+            Assert.Equal(new[] { 1, 1 }, other.Item3);
+        }
+
+        [Fact]
+        public void DummyGridExportedToXmlAndCsvImportsTheSameRows()
+        {
+            var rows = new List<string> { "3;1;8;0", "5;1;0;16" };
+            string xml = Path.Combine(dir, "dummy.xml");
+            string csv = Path.Combine(dir, "dummy.csv");
+
+            new XML_library().exportFromGridToXml(rows, xml);
+            new Class_IOFile().ExportGridToExcel(rows, csv);
+
+            Assert.Equal(rows, new XML_library().ImpotGridFromXML(xml));
+            Assert.Equal(rows, new Class_IOFile().Import_CSV_DG(csv));
+        }
+    }
+}
