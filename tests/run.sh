@@ -4,11 +4,11 @@ set -eo pipefail
 cd "$(dirname "$0")/.."
 root=$(pwd)
 gcc -shared -fPIC -o stubs/ptyshim/ptyshim.so stubs/ptyshim/ptyshim.c -ldl
-dotnet build stubs/cx3-simulator/cx3-simulator.csproj -c Release -nologo -v q
-dotnet build tests/GenericNet.Tests/GenericNet.Tests.csproj -c Release -nologo -v q
+dotnet build stubs/cx3-simulator/cx3-simulator.csproj -c Release -nologo -v q -clp:ErrorsOnly
+dotnet build tests/GenericNet.Tests/GenericNet.Tests.csproj -c Release -nologo -v q -clp:ErrorsOnly
 cd tests/GenericNet.Tests/bin/Release/net48
 set +e
-LD_PRELOAD="$root/stubs/ptyshim/ptyshim.so" MONO_IOMAP=all mono GenericNet.Tests.exe "$@" | tee /tmp/genericnet-tests.log
+LD_PRELOAD="$root/stubs/ptyshim/ptyshim.so" MONO_IOMAP=all timeout 1800 mono GenericNet.Tests.exe "$@" | tee /tmp/genericnet-tests.log
 code=${PIPESTATUS[0]}
 set -e
 line=$(grep -E "Total: [0-9]+" /tmp/genericnet-tests.log | tail -1)

@@ -697,6 +697,10 @@ namespace GenericNet.ViewModel
 			outTuple = CPU.Connect(serialCommunication, _selectedSerial, CPU, networkSpix, nodo, out type);
 			treeData = outTuple.Item1;
 			nodeData = outTuple.Item2;
+			mainViewModel.dummyNodes = CPU.GetDummyString(type, _selectedSerial, CPU, networkSpix, new ObservableCollection<TreeViewItemNode>(), nodo, treeData)
+				.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(d => d.Length == 16)
+				.Select(d => new DummyNode { Addr = Convert.ToInt32(d.Substring(0, 4), 16).ToString(), NBitsInp = Convert.ToInt32(d.Substring(4, 4), 16).ToString(),
+					NBitsOut = Convert.ToInt32(d.Substring(8, 4), 16).ToString(), AddrHoleContent = Convert.ToInt32(d.Substring(12, 4), 16).ToString() }).ToList();
 			RenameTreeNodes(treeData, false, "");
 		}
 

@@ -149,6 +149,8 @@ namespace GenericNet.Model.Node
                     if (processor.type_node != EN_CPU_COMM_BUS._NOTPRESENT.ToString())
                     {
                         net.num_nodes = Convert.ToInt16(response.Substring(4, 4), 16);
+                        Configuratore_XC3.Model.Cpu.Type = processor.name_node;
+                        Configuratore_XC3.Model.Cpu.NumberOfNodes = net.num_nodes;
 
                         node_tree.Add("N0", processor.name_node);
                         DataTree.Name = processor.name_node;
@@ -607,15 +609,15 @@ namespace GenericNet.Model.Node
                     net.spix[Idx].Description = "4OUT-D - M12, 2+2 ch Digital Output Module ( Dual )";
                     break;
                 case EN_SPIX_ID_DEVICE.SAIO:
-                    net.spix[Idx].Name = "2^2-A";
+                    net.spix[Idx].Name = "2^2-AL";
                     net.spix[Idx].Description = "2^2-A - M12, 2 ch Analog Input or Output Module";
                     break;
                 case EN_SPIX_ID_DEVICE.SAI2:
-                    net.spix[Idx].Name = "2IN-A";
+                    net.spix[Idx].Name = "2IN-AL";
                     net.spix[Idx].Description = "2IN-A - M12, 2 ch Analog Input Module";
                     break;
                 case EN_SPIX_ID_DEVICE.SAO2:
-                    net.spix[Idx].Name = "2OUT-A";
+                    net.spix[Idx].Name = "2OUT-AL";
                     net.spix[Idx].Description = "2OUT-A - M12, 2 ch Analog Output Module";
                     break;
                 case EN_SPIX_ID_DEVICE.SEO:
