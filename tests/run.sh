@@ -4,8 +4,9 @@ set -eo pipefail
 cd "$(dirname "$0")/.."
 root=$(pwd)
 gcc -shared -fPIC -o stubs/ptyshim/ptyshim.so stubs/ptyshim/ptyshim.c -ldl
-dotnet build stubs/cx3-simulator/cx3-simulator.csproj -c Release -nologo -v q -clp:ErrorsOnly
-dotnet build tests/GenericNet.Tests/GenericNet.Tests.csproj -c Release -nologo -v q -clp:ErrorsOnly
+for project in stubs/cx3-simulator/cx3-simulator.csproj tests/GenericNet.Tests/GenericNet.Tests.csproj; do
+    dotnet build "$project" -c Release -nologo > /tmp/genericnet-build.log 2>&1 || { cat /tmp/genericnet-build.log; exit 1; }
+done
 cd tests/GenericNet.Tests/bin/Release/net48
 set +e
 LD_PRELOAD="$root/stubs/ptyshim/ptyshim.so" MONO_IOMAP=all timeout 1800 mono GenericNet.Tests.exe "$@" | tee /tmp/genericnet-tests.log

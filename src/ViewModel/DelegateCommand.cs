@@ -5,9 +5,15 @@ namespace Configuratore_XC3.ViewModel
 {
     public class DelegateCommand : ICommand
     {
-        private readonly Action _action;
+        private readonly Action<object> _action;
 
         public DelegateCommand(Action action)
+        {
+            _action = parameter => action();
+        }
+
+        // a command whose control hands a parameter (CommandParameter)
+        public DelegateCommand(Action<object> action)
         {
             _action = action;
         }
@@ -21,7 +27,7 @@ namespace Configuratore_XC3.ViewModel
 
         public void Execute(object parameter)
         {
-            _action();
+            _action(parameter);
         }
     }
 }

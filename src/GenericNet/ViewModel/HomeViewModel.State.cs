@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Configuratore_CX3.ViewModel;
@@ -355,6 +356,62 @@ namespace GenericNet.ViewModel
                 RenameTreeNodes(treeData, true, board + "_" + index);
                 modifiedAnalogicBoard = true;
             }
+        }
+        #endregion
+
+        #region commands of the Home page
+        public ICommand ButtonConnect { get { return new DelegateCommand(ManualRefreshTree); } }
+        public ICommand ButtonLogin { get { return new DelegateCommand(Login); } }
+        public ICommand ButtonWrite { get { return new DelegateCommand(showWriteRegPopup); } }
+        public ICommand WriteRegPopupOk { get { return new DelegateCommand(writeRegister); } }
+        public ICommand ButtonHandlePwd { get { return new DelegateCommand(() => HandlePwdIsOpen = true); } }
+        public ICommand ButtonSavePwd { get { return new DelegateCommand(SavePassword); } }
+        public ICommand AutoNumPopupOk { get { return new DelegateCommand(AutoNumber); } }
+        public ICommand ButtonWriteAnalog { get { return new DelegateCommand(WriteAnalogChannels); } }
+        public ICommand ButtonDO { get { return new DelegateCommand(row => WriteDO(StatusGrid.IndexOf((List<ClassStatusGrid>)row).ToString())); } }
+        public ICommand ButtonDOAllOn { get { return new DelegateCommand(() => WriteDO("ALL")); } }
+        public ICommand ButtonDOAllOff { get { return new DelegateCommand(() => WriteDO("ALLN")); } }
+
+        public string SelectedSerial
+        {
+            get { return _selectedSerial; }
+            set { _selectedSerial = value; RaisePropertyChangedEvent("SelectedSerial"); }
+        }
+
+        /// <summary>
+        /// Logs in the user chosen in the login popup; a Customer of a connected CPU also needs the CPU's OEM password when it has one
+        /// </summary>
+        public void Login()
+        {
+            bool logged = userManagement.Connect_user(SelectedUser, Password ?? "", serialCommunication);
+            if (logged && SelectedUser == "Customer" && !NotConnected)
+                logged = util.checkPwd(serialCommunication.ReadParam_CPU(CPU, EnableLog), CPU, EnableLog, Password ?? "", serialCommunication);
+            if (!logged) userManagement.userLevel = (int)Class_user.Level.LEVEL_0;
+            currentLevelUser = userManagement.userLevel;
+            mainViewModel.LoggedUser = logged ? SelectedUser : "User";
+            RaisePropertyChangedEvent("ButtonVisibilityLevel2");
+            writeFeedback = logged ? "Logged in as " + SelectedUser : "Login failed";
+        }
+
+        /// <summary>
+        /// Toggles one output of the selected node (its index), or sets them all on (ALL) or off (ALLN)
+        /// </summary>
+        public void WriteDO(string index)
+        {
+            bool[] outputs = StatusTableDO.Select(o => o[0].PictureID == 0).ToArray();
+            new Class_DigitalOutput().write_DO(index, serialCommunication, outputs, Num_index_sel_node);
+            refresh_IO();
+        }
+
+        /// <summary>
+        /// Auto-numbering of the SPIX nodes: stop and renumber, read the new tree, then store and restart
+        /// </summary>
+        public void AutoNumber()
+        {
+            Tuple<int, string> result = _treeUtils.AutoNumSpix(serialCommunication, 0, "", EnableLog, false);
+            ManualRefreshTree();
+            result = _treeUtils.AutoNumSpix(serialCommunication, 0, result.Item2, EnableLog, true);
+            writeFeedback = result.Item2;
         }
         #endregion
     }

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using Configuratore_XC3.Model.Common;
 using System.Windows.Controls.Primitives;
 using System.Xml.Serialization;
+using System.IO.Ports;
 
 
 using Configuratore_XC3.Model;
@@ -32,15 +33,28 @@ namespace GenericNet.View
 
         public void SetPage()
         {
+            SerialCombo.ItemsSource = SerialPort.GetPortNames();
         }
 
         // buttons
         //===============================================
         private void ButtonDisconnect(object sender, RoutedEventArgs e)
         {
+            HomeViewModel current_page = (HomeViewModel)(this.DataContext);
+            current_page.AutoRefreshTree = false;
+            current_page.AutoRefreshStatus = false;
+            current_page.CPU.Disconnect(current_page.serialCommunication);
+            current_page.NotConnected = true;
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            SerialCombo.ItemsSource = SerialPort.GetPortNames();
+            PopupSerial.IsOpen = true;
+        }
+
+        private void Button_AutoNum(object sender, RoutedEventArgs e)
+        {
+            PopupAutoNum.IsOpen = true;
         }
 
         public void Button_serial_quit(object sender, RoutedEventArgs e)
@@ -63,6 +77,7 @@ namespace GenericNet.View
         public void Button_login(object sender, RoutedEventArgs e)
         {
             passwordBox.Password = "";
+            PopupLogin.IsOpen = true;
         }
 
         // init_logic
@@ -70,12 +85,15 @@ namespace GenericNet.View
 
         private void init_user()
         {
+            LoginCombo.ItemsSource = new[] { "Customer", "Factory" };
+            LoginCombo.SelectedIndex = 0;
         }
 
         // Topology_selected_click : way to show the node selected
         private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             SelectedItemHelper.Content = e.NewValue;
+            ((HomeViewModel)DataContext).SelectedNode = e.NewValue;
         }
 
        

@@ -164,8 +164,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 1;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 1; ShowSpixCmdPopup(); });
             }
         }
 
@@ -173,8 +172,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 2;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 2; ShowSpixCmdPopup(); });
             }
         }
 
@@ -182,8 +180,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 3;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 3; ShowSpixCmdPopup(); });
             }
         }
 
@@ -191,8 +188,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 4;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 4; ShowSpixCmdPopup(); });
             }
         }
 
@@ -200,8 +196,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 5;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 5; ShowSpixCmdPopup(); });
             }
         }
 
@@ -209,8 +204,7 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                _selectedSpixCmd = 6;
-                return new DelegateCommand(ShowSpixCmdPopup);
+                return new DelegateCommand(() => { _selectedSpixCmd = 6; ShowSpixCmdPopup(); });
             }
         }
 
@@ -569,11 +563,11 @@ namespace Configuratore_XC3.ViewModel
                 GenericNet.Model.Tree.TreeUtils TreeNets = new GenericNet.Model.Tree.TreeUtils();
 
                 sAlarms = false;
-                TreeNets.AutoNumSpix(serialCommunication, 0, "", EnableLog, sAlarms); // clear
+                TreeNets.AutoNumSpix(serialCommunication, spixType, "", EnableLog, sAlarms); // clear
 
                 sAlarms = true;
                 while (!TreeNets.WaitForCpuOKStatus(serialCommunication, EnableLog)) System.Threading.Thread.Sleep(1000);
-                TreeNets.AutoNumSpix(serialCommunication, 0, "", EnableLog, sAlarms);
+                TreeNets.AutoNumSpix(serialCommunication, spixType, "", EnableLog, sAlarms);
                 logger.Debug("Autoenumeration");
                 MessageBox.Show("AutoEnumeration of the Spix succesfully done");
 
@@ -585,9 +579,14 @@ namespace Configuratore_XC3.ViewModel
 
         }
 
+        // the auto enumeration of AutoSpix with the factory registers restored first (AutoNumSpix type 1)
         public void RestoreSpix()
         {
+            spixType = 1;
+            AutoSpix();
+            spixType = 0;
         }
+        private int spixType = 0;
 
         #endregion
 

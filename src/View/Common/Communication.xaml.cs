@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace GenericNet.View
+{
+    /// <summary>
+    /// Logica di interazione per Communication.xaml
+    /// </summary>
+    public partial class Communication : Page
+    {
+        public Communication()
+        {
+            InitializeComponent();
+        }
+    }
+}
