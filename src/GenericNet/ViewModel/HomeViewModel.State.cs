@@ -157,7 +157,11 @@ namespace GenericNet.ViewModel
                 _AutoRefreshStatus = value;
                 RaisePropertyChangedEvent("AutoRefreshStatus");
                 if (value) refresh_status();
-                else timer.Stop();
+                else
+                {
+                    timer.Stop();
+                    timer.Tick -= timer_Tick;
+                }
             }
         }
 
@@ -170,7 +174,11 @@ namespace GenericNet.ViewModel
                 _AutoRefreshTree = value;
                 RaisePropertyChangedEvent("AutoRefreshTree");
                 if (value) refreshTreeTimer();
-                else timerTree.Stop();
+                else
+                {
+                    timerTree.Stop();
+                    timerTree.Tick -= timerTree_Tick;
+                }
             }
         }
 

@@ -361,78 +361,78 @@ namespace GenericNet.ViewModel
             var statusGrid = new AnalogValues();
             try
             {
-                    StatusTableAnalog.Clear();
-                    var val =_treeUtils.getStatusNode(statusTableDI, statusTableDO, StatusTableAnalog, nodeSelected,
-                            Items, Items2,
-                            ItemsAn, nodo, serialCommunication, networkSpix, headerAN1, headerAN2, Channel0Analog,
-                            Channel1Analog);
+                StatusTableAnalog.Clear();
+                var val =_treeUtils.getStatusNode(statusTableDI, statusTableDO, StatusTableAnalog, nodeSelected,
+                        Items, Items2,
+                        ItemsAn, nodo, serialCommunication, networkSpix, headerAN1, headerAN2, Channel0Analog,
+                        Channel1Analog);
 
-                    Num_index_sel_node = val.Item1;
+                Num_index_sel_node = val.Item1;
 
-                    StatusGrid.Clear();
+                StatusGrid.Clear();
 
-                    if (type_module == 0) message_offset = "Offset: " + val.Item2.NbitII;
-                    else message_offset = "Offset: " + val.Item2.NbitOI;
+                if (type_module == 0) message_offset = "Offset: " + val.Item2.NbitII;
+                else message_offset = "Offset: " + val.Item2.NbitOI;
 
-                    if (type_module == 0)
+                if (type_module == 0)
+                {
+                    for (var i = 0; i < StatusTableDI.Count; i++)
                     {
-                        for (var i = 0; i < StatusTableDI.Count; i++)
+                        var statusGridDi = new ClassStatusGrid();
+                        statusGridDi.IsHitEnable = false;
+                        statusGridDi.dictIN = new Dictionary<Class_DigitalInput, string>
                         {
-                            var statusGridDi = new ClassStatusGrid();
-                            statusGridDi.IsHitEnable = false;
-                            statusGridDi.dictIN = new Dictionary<Class_DigitalInput, string>
-                            {
-                                {new Class_DigitalInput() {Name = StatusTableDI[i][0].Name}, StatusTableDI[i][0].PictureString}
-                            };
-                            statusGridDi.tipo = "IN";
-                            StatusGrid.Add(new List<ClassStatusGrid>
-                            {
-                                statusGridDi
-                            });
-                        }
-
-                    }
-
-                    if (type_module == 1)
-                    {
-                        for (var i = 0; i < StatusTableDO.Count; i++)
-                        {
-                            var statusGridDo = new ClassStatusGrid();
-                            statusGridDo.IsHitEnable = false;
-                            statusGridDo.dictOUT = new Dictionary<Class_DigitalOutput, string>
-                            {
-                                {new Class_DigitalOutput() {Name = StatusTableDO[i][0].Name}, StatusTableDO[i][0].PictureString}
-                            };
-                            statusGridDo.tipo = "OUT";
-                            StatusGrid.Add(new List<ClassStatusGrid>
-                            {
-                                statusGridDo
-                            });
-                        }
-
-                    }
-
-                    if (type_module == 2)
-                    {
-                        statusGridAN.IsHitEnable = true;
-                        var analogReadValues = new AnalogReadValues();
-                        statusGrid.EnableEditGridAN1 = EnableEditGridAN1Glob;
-                        statusGrid.EnableEditGridAN2 = EnableEditGridAN2Glob;
-
-                        statusGridAN.dictAn = new List<AnalogValues>();
-                        statusGridAN.dictAn.Add(statusGrid);
-                        var val1 = new List<string>();
-                        Tuple<string, string> val2 = null;
-
-                        val2 = nameSpinnerCollection1.getMeasureConvertedAN(Channel0Analog, Channel1Analog, val1, Registers, StatusTableAnalog, headerAN1, headerAN2, statusGrid, valoreCH1, valoreCH2);
-                        
-                        statusGridAN.tipo = "AN";
+                            {new Class_DigitalInput() {Name = StatusTableDI[i][0].Name}, StatusTableDI[i][0].PictureString}
+                        };
+                        statusGridDi.tipo = "IN";
                         StatusGrid.Add(new List<ClassStatusGrid>
                         {
-                            statusGridAN
+                            statusGridDi
                         });
-
                     }
+
+                }
+
+                if (type_module == 1)
+                {
+                    for (var i = 0; i < StatusTableDO.Count; i++)
+                    {
+                        var statusGridDo = new ClassStatusGrid();
+                        statusGridDo.IsHitEnable = false;
+                        statusGridDo.dictOUT = new Dictionary<Class_DigitalOutput, string>
+                        {
+                            {new Class_DigitalOutput() {Name = StatusTableDO[i][0].Name}, StatusTableDO[i][0].PictureString}
+                        };
+                        statusGridDo.tipo = "OUT";
+                        StatusGrid.Add(new List<ClassStatusGrid>
+                        {
+                            statusGridDo
+                        });
+                    }
+
+                }
+
+                if (type_module == 2)
+                {
+                    statusGridAN.IsHitEnable = true;
+                    var analogReadValues = new AnalogReadValues();
+                    statusGrid.EnableEditGridAN1 = EnableEditGridAN1Glob;
+                    statusGrid.EnableEditGridAN2 = EnableEditGridAN2Glob;
+
+                    statusGridAN.dictAn = new List<AnalogValues>();
+                    statusGridAN.dictAn.Add(statusGrid);
+                    var val1 = new List<string>();
+                    Tuple<string, string> val2 = null;
+
+                    val2 = nameSpinnerCollection1.getMeasureConvertedAN(Channel0Analog, Channel1Analog, val1, Registers, StatusTableAnalog, headerAN1, headerAN2, statusGrid, valoreCH1, valoreCH2);
+                    
+                    statusGridAN.tipo = "AN";
+                    StatusGrid.Add(new List<ClassStatusGrid>
+                    {
+                        statusGridAN
+                    });
+
+                }
             }
             catch (Exception)
             {
