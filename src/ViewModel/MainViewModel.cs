@@ -100,7 +100,16 @@ namespace GenericNet.ViewModel
 
         // the file the Topology page exports the device tree to or imports the reference tree from, as XML or else CSV
         public string TreeFileName { get; set; }
-        public bool TreeXmlIsChecked { get; set; } = true;
+        private bool _TreeXmlIsChecked = true;
+        public bool TreeXmlIsChecked
+        {
+            get { return _TreeXmlIsChecked; }
+            set
+            {
+                _TreeXmlIsChecked = value;
+                RaisePropertyChangedEvent("TreeXmlIsChecked");
+            }
+        }
 
         private string _CompareResult = "";
         public string CompareResult
@@ -130,6 +139,11 @@ namespace GenericNet.ViewModel
 
         public void ExportTree()
         {
+            if (Tree.Count == 0)
+            {
+                CompareResult = "Read the device tree first";
+                return;
+            }
             if (TreeXmlIsChecked) new XML_library().exportToXml(Tree, TreeFileName);
             else new Class_IOFile().ExportToCSV(Tree, TreeFileName);
         }

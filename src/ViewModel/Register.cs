@@ -73,7 +73,7 @@ namespace Configuratore_XC3.ViewModel
             }
         }
 
-        private string _GetItemSel;
+        private string _GetItemSel = "";
         public string GetItemSel
         {
             get { return _GetItemSel; }

@@ -70,11 +70,14 @@ namespace GenericNet.Tests
             missing.Children.RemoveAt(2);
             var different = DeviceTree()[0];
             different.Children[1].Name = "ME3-0400-DC_1";
+            var deeper = DeviceTree()[0];
+            deeper.Children[2].Children[0].Children.Add(new TreeViewItemNode { Name = "ME3-0400-DC_4" });
 
             var same = new TreeUtils().CompareTreeNodes(device, DeviceTree()[0]);
             var lessInDevice = new TreeUtils().CompareTreeNodes(missing, device);
             var lessInReference = new TreeUtils().CompareTreeNodes(device, missing);
             var other = new TreeUtils().CompareTreeNodes(device, different);
+            var behindBridge = new TreeUtils().CompareTreeNodes(device, deeper);
 
             Assert.True(same.Item1);
             Assert.False(lessInDevice.Item1);
@@ -83,6 +86,9 @@ namespace GenericNet.Tests
             Assert.False(other.Item1);
             Assert.Equal(new[] { "ME3-0800-DC", "ME3-0400-DC" }, other.Item2);
             Assert.Equal(new[] { 1, 1 }, other.Item3);
+            Assert.False(behindBridge.Item1);
+            Assert.Equal(new[] { "CX99-0-0", "CX99-0-0" }, behindBridge.Item2);
+            Assert.Equal(new[] { 2, 2 }, behindBridge.Item3);
         }
 
         [Fact]

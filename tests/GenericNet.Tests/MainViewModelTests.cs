@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using Configuratore_XC3.ViewModel;
+using GenericNet.Model.User_interface;
 using GenericNet.ViewModel;
 using Xunit;
 
@@ -32,6 +34,27 @@ namespace GenericNet.Tests
             main.ChangePageCommand.Execute(main);
             Assert.Equal(new[] { true, false, false, false, false }, pages.Select(p => p.IsActive));
             Assert.Equal(new[] { "Topology", "System", "Advanced", "Communication", "Tutorial Page" }, pages.Select(p => p.Name));
+        }
+
+        [Fact]
+        public void PagesShownAfterAFactoryLoginShowTheirFactoryControls()
+        {
+            MainViewModel main = new MainViewModel();
+            var system = new SystemViewModel(main.serialCommunication, main.userManagement, main.CPU, false, main.network);
+            var communication = new CommunicationViewModel(new ObservableCollection<Dictionary<string, string>>(), main.network, main.userManagement, main.serialCommunication, main.LoggedUser, main);
+            main.PageViewModels.AddRange(new IPageViewModel[] { main, system, communication });
+            var raised = new List<string>();
+            PropertyChangedEventHandler record = (s, e) => raised.Add(s.GetType().Name + "." + e.PropertyName + "=" + s.GetType().GetProperty(e.PropertyName).GetValue(s));
+            system.PropertyChanged += record;
+            communication.PropertyChanged += record;
+
+            main.userManagement.userLevel = (int)Class_user.Level.LEVEL_2;
+            main.ChangePageCommand.Execute(system);
+            main.ChangePageCommand.Execute(communication);
+
+            Assert.Contains("SystemViewModel.ButtonVisibilityLevel2=True", raised);
+            Assert.Contains("CommunicationViewModel.ButtonVisibilitySave=True", raised);
+            Assert.Contains("CommunicationViewModel.ButtonVisibilityLevel3=False", raised);
         }
 
         [Fact]

@@ -230,7 +230,7 @@ namespace GenericNet.Tests
         [Fact]
         public void CommunicationPageReadsAndSavesTheCpuParameters()
         {
-            using (var dev = new Cx3Device(Cx3Device.Can.Replace("card 01", "card 21")))
+            using (var dev = new Cx3Device(Cx3Device.Can.Replace("card 01", "card 21") + "flags 0006\n"))
             {
                 Class_network net = new Class_network();
                 Connect(dev, new Class_CPU(), net, out string answer);
@@ -250,6 +250,7 @@ namespace GenericNet.Tests
                 Assert.Equal("20", page.IP4);
                 Assert.Equal("4", page.NBytesInput);
                 Assert.Equal("CPU data loaded", page.FeedbackText);
+                Assert.Equal("6", dev.Sc.ReadParam_CPU(new Class_CPU(), false)["Flags"]);
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Configuratore_XC3.Model.Common;
 using Configuratore_XC3.Model.Node;
 using Configuratore_XC3.Model.Tree;
 using Configuratore_XC3.ViewModel;
@@ -156,6 +157,21 @@ namespace GenericNet.Tests
                 string tree = dev.Sc.send_cmd("0: Tree");
                 Assert.Equal("0002000800000001", cpu.GetDummyString(tree, dev.Port, cpu, new Class_network(), new System.Collections.ObjectModel.ObservableCollection<TreeViewItemNode>(), new Class_node(), new TreeViewItemNode()));
             }
+        }
+
+        [Fact]
+        public void AdvancedPageShownAfterATreeReadListsItsDummies()
+        {
+            MainViewModel main = new MainViewModel();
+            var page = new AdvancedViewModel(main.serialCommunication, main.userManagement, false, main.LoggedUser, main, main.dummyNodes);
+            main.PageViewModels.AddRange(new IPageViewModel[] { main, page });
+            Assert.Empty(page.TableDummy);
+
+            // a tree read (HomeViewModel.GetTreeData) gives the dummies of the tree as a new list
+            main.dummyNodes = new List<DummyNode> { new DummyNode { Addr = "5", AddrHoleContent = "0", NBitsInp = "16", NBitsOut = "0" } };
+            main.ChangePageCommand.Execute(page);
+
+            Assert.Equal("5", page.TableDummy.Single()[0].Addr);
         }
 
         [Fact]

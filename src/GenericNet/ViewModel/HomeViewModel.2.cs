@@ -697,10 +697,21 @@ namespace GenericNet.ViewModel
 			outTuple = CPU.Connect(serialCommunication, _selectedSerial, CPU, networkSpix, nodo, out type);
 			treeData = outTuple.Item1;
 			nodeData = outTuple.Item2;
-			mainViewModel.dummyNodes = CPU.GetDummyString(type, _selectedSerial, CPU, networkSpix, new ObservableCollection<TreeViewItemNode>(), nodo, treeData)
-				.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(d => d.Length == 16)
-				.Select(d => new DummyNode { Addr = Convert.ToInt32(d.Substring(0, 4), 16).ToString(), NBitsInp = Convert.ToInt32(d.Substring(4, 4), 16).ToString(),
-					NBitsOut = Convert.ToInt32(d.Substring(8, 4), 16).ToString(), AddrHoleContent = Convert.ToInt32(d.Substring(12, 4), 16).ToString() }).ToList();
+			string[] dummyString = CPU.GetDummyString(type, _selectedSerial, CPU, networkSpix, new ObservableCollection<TreeViewItemNode>(), nodo, treeData).Split(' ');
+			List<DummyNode> dummyList = new List<DummyNode>();
+			for (int i = 0; i < dummyString.Count(); i++)
+			{
+				if (dummyString[i].Length == 16)
+				{
+					DummyNode dummy = new DummyNode();
+					dummy.Addr = Convert.ToInt32(dummyString[i].Substring(0, 4), 16).ToString();
+					dummy.NBitsInp = Convert.ToInt32(dummyString[i].Substring(4, 4), 16).ToString();
+					dummy.NBitsOut = Convert.ToInt32(dummyString[i].Substring(8, 4), 16).ToString();
+					dummy.AddrHoleContent = Convert.ToInt32(dummyString[i].Substring(12, 4), 16).ToString();
+					dummyList.Add(dummy);
+				}
+			}
+			mainViewModel.dummyNodes = dummyList;
 			RenameTreeNodes(treeData, false, "");
 		}
 

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace GenericNet.View
@@ -11,5 +12,8 @@ namespace GenericNet.View
         {
             InitializeComponent();
         }
+
+        public void Button_Load_quit(object sender, RoutedEventArgs e)
+        { PopupLoad.IsOpen = false; }
     }
 }

@@ -42,6 +42,8 @@ namespace Configuratore_XC3.ViewModel
             {
                 _IsActive = value;
                 RaisePropertyChangedEvent("IsActive");
+                // the user level may have changed since the page was last shown
+                RaisePropertyChangedEvent("ButtonVisibilityLevel2");
             }
         }
         private bool _IsActive = false;

@@ -82,6 +82,12 @@ namespace Configuratore_XC3.ViewModel
             {
                 _IsActive = value;
                 RaisePropertyChangedEvent("IsActive");
+                // shown after a tree read: the table lists the dummies read with the tree
+                if (value && dummyNode != mainViewModel.dummyNodes)
+                {
+                    dummyNode = mainViewModel.dummyNodes;
+                    TableDummy = null;
+                }
             }
         }
         

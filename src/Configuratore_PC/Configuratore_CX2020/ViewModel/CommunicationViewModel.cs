@@ -60,6 +60,9 @@ namespace Configuratore_XC3.ViewModel
             {
                 _IsActive = value;
                 RaisePropertyChangedEvent("IsActive");
+                // the user level may have changed since the page was last shown
+                RaisePropertyChangedEvent("ButtonVisibilitySave");
+                RaisePropertyChangedEvent("ButtonVisibilityLevel3");
             }
         }
 
@@ -740,6 +743,7 @@ namespace Configuratore_XC3.ViewModel
                 CpuParameters["Board_MacAddress"] = "No MAC address";
             }
             CPU._Oem_Pwd = CpuParameters["Oem_Pwd"];
+            CPU._Flags = Convert.ToUInt16(CpuParameters["Flags"]);
             // write data in the CPU's memory 
             serialCommunication.writeParam_CPU(CPU, CpuParameters, EnableLog);
 

@@ -240,7 +240,7 @@ namespace GenericNet.ViewModel
         public void showWriteRegPopup()
         {
             
-            if (SelectedUser == "Factory")
+            if (mainViewModel.LoggedUser == "Factory")
             {
                 writeRegister();
             }

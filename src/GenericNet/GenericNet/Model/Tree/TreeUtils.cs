@@ -82,7 +82,10 @@ namespace GenericNet.Model.Tree
                     }
                     for (int i = 0; i < tn1.Children.Count; i++)
                     {
-                        CompareRecursiveTree(tn1.Children[i], tn2.Children[i]);
+                        if (!CompareRecursiveTree(tn1.Children[i], tn2.Children[i]))
+                        {
+                            return false;
+                        }
                     }
                     return true;
                 }
@@ -173,7 +176,14 @@ namespace GenericNet.Model.Tree
                     {
                         /// recursion function started
                         
-                        CompareRecursiveTree(tn1, tn2);
+                        if (!CompareRecursiveTree(tn1.Children[i], tn2.Children[i]))
+                        {
+                            lst_node_string[0] = tn1.Children[i].Name.Split('_')[0];
+                            lst_node_err[0] = i;
+                            lst_node_string[1] = tn2.Children[i].Name.Split('_')[0];
+                            lst_node_err[1] = i;
+                            return Tuple.Create(false, lst_node_string, lst_node_err);
+                        }
                     }
                     return Tuple.Create(true, lst_node_string, lst_node_err);
                 }
