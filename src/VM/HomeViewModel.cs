@@ -55,7 +55,7 @@ namespace GenericNet.ViewModel
                 if (Registers[Cx3Dict["H000D"]+4][0].value.ToString().Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
-                    outputAnalog = Convert.ToUInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
+                    outputAnalog = Convert.ToInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
                     if (Convert.ToDouble(analogValuetoSend) < 0 || Convert.ToDouble(analogValuetoSend) > 10)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");
@@ -74,7 +74,7 @@ namespace GenericNet.ViewModel
                 if (Registers[Cx3Dict["H000D"] + 4][0].value.ToString().Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
-                    outputAnalog = Convert.ToUInt32(Convert.ToDouble(analogValuetoSend) * 255 / 10); // conversion 0-10V in 8bit value!
+                    outputAnalog = Convert.ToInt32(Convert.ToDouble(analogValuetoSend) * 255 / 10); // conversion 0-10V in 8bit value!
                     if(Convert.ToDouble(analogValuetoSend) < 0 || Convert.ToDouble(analogValuetoSend) > 10)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");
@@ -100,7 +100,7 @@ namespace GenericNet.ViewModel
                 if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
-                    outputAnalog = Convert.ToUInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
+                    outputAnalog = Convert.ToInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
                     if (Convert.ToDouble(analogValuetoSend) < 0 || Convert.ToDouble(analogValuetoSend) > 10)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");
@@ -118,7 +118,7 @@ namespace GenericNet.ViewModel
                 if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
-                    outputAnalog = Convert.ToUInt32(Convert.ToDouble(analogValuetoSend) * 255/ 10); // conversion 0-10V in 8bit value!
+                    outputAnalog = Convert.ToInt32(Convert.ToDouble(analogValuetoSend) * 255/ 10); // conversion 0-10V in 8bit value!
                     if (Convert.ToDouble(analogValuetoSend) < 0 || Convert.ToDouble(analogValuetoSend) > 10)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");
@@ -146,7 +146,7 @@ namespace GenericNet.ViewModel
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
                     // conversion 4-20mA in 12bit value!
-                    outputAnalog = Convert.ToUInt32(((Convert.ToDouble(analogValuetoSend)-4  )* 4095 / 16) * 16); 
+                    outputAnalog = Convert.ToInt32(((Convert.ToDouble(analogValuetoSend)-4  )* 4095 / 16) * 16); 
                     if (Convert.ToDouble(analogValuetoSend) < 4 || Convert.ToDouble(analogValuetoSend) > 20)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");
@@ -191,7 +191,7 @@ namespace GenericNet.ViewModel
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
                     // conversion 4-20mA in 12bit value!
-                    outputAnalog = Convert.ToUInt32(((Convert.ToDouble(analogValuetoSend) - 4) * 4095 / 16) * 16);
+                    outputAnalog = Convert.ToInt32(((Convert.ToDouble(analogValuetoSend) - 4) * 4095 / 16) * 16);
                     if (Convert.ToDouble(analogValuetoSend) < 4 || Convert.ToDouble(analogValuetoSend) > 20)
                     {
                         MessageBox.Show("Warning: Insert a valid value in range!");

@@ -38,6 +38,17 @@ namespace GenericNet.Tests
         }
 
         [Fact]
+        public void CheckNodoFindsTheNodeOfAnAddressOrNone()
+        {
+            Class_CPU cpu = new Class_CPU();
+            cpu.DataTree = new TreeViewItemNode();
+            TreeViewItemNode root = cpu.check_response(TreeAnswer, cpu, new Class_network(), new Class_node()).Item1;
+
+            Assert.Same(root.Children[2], cpu.check_nodo("N2", root, 0, root, false));
+            Assert.Null(cpu.check_nodo("N7", root, 0, root, false));
+        }
+
+        [Fact]
         public void CheckResponseGivesNoTreeForAnUnknownCard()
         {
             Class_CPU cpu = new Class_CPU();

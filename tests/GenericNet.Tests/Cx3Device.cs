@@ -46,6 +46,7 @@ version CX3 FW: v 1 2.05 build
         private readonly string dir = Path.Combine(Path.GetTempPath(), "cx3-" + Guid.NewGuid().ToString("N"));
         private readonly Process socat;
         private readonly Process simulator;
+        private FileStream fake;
 
         // without a config no simulator starts: the test itself answers on Device
         public Cx3Device(string config)
@@ -72,6 +73,25 @@ version CX3 FW: v 1 2.05 build
             Sc.OpenPort(new XML_library().readXML(Directory.GetCurrentDirectory(), "serial_param.xml"), Port);
         }
 
+        // without a simulator: answers each command with the same text, as a faulty CPU would
+        public void Answer(string answer)
+        {
+            fake = new FileStream(Device, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            new Thread(() =>
+            {
+                byte[] b = new byte[256];
+                try
+                {
+                    while (fake.Read(b, 0, b.Length) > 0)
+                    {
+                        fake.Write(System.Text.Encoding.ASCII.GetBytes(answer), 0, answer.Length);
+                        fake.Flush();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+        }
+
         private static string Simulator()
         {
             string d = AppDomain.CurrentDomain.BaseDirectory;
@@ -82,6 +102,7 @@ version CX3 FW: v 1 2.05 build
         public void Dispose()
         {
             Sc.ClosePort();
+            if (fake != null) fake.Dispose();
             foreach (Process p in new[] { simulator, socat })
             {
                 if (p != null && !p.HasExited)

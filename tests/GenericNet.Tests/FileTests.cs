@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using Configuratore_XC3.Model.IOFile;
 using Configuratore_XC3.Model.Tree;
 using GenericNet.Model.Network;
@@ -89,6 +90,34 @@ namespace GenericNet.Tests
             Assert.False(behindBridge.Item1);
             Assert.Equal(new[] { "CX99-0-0", "CX99-0-0" }, behindBridge.Item2);
             Assert.Equal(new[] { 2, 2 }, behindBridge.Item3);
+
+            // one TreeUtils compares again and again, as the dummy lists of two trees
+            TreeUtils utils = new TreeUtils();
+            utils.CompareTreeNodes(device, missing);
+            Assert.True(utils.CompareTreeNodes(device, DeviceTree()[0]).Item1);
+            var dummy = DeviceTree()[0];
+            dummy.Children.Add(new TreeViewItemNode { Name = "Dummy_4" });
+            var otherDummy = DeviceTree()[0];
+            otherDummy.Children.Add(new TreeViewItemNode { Name = "Dummy_5" });
+            Assert.True(utils.compare_lst_dummy(dummy, otherDummy));
+            Assert.False(utils.compare_lst_dummy(dummy, dummy));
+        }
+
+        [Fact]
+        public void TreeExportedForExcelAndBuiltFromItsNodes()
+        {
+            string file = Path.Combine(dir, "tree.txt");
+            new Class_IOFile().ExportToCSV(DeviceTree(), file, 0);
+
+            Assert.Equal(new[] { "NODO: CX03 - CPU : CanOpen", "Master_0", "ME3-0800-DC_1", "NODO: CX99-0-0_2", "ME3-0004-DL_3" }, File.ReadAllLines(file));
+
+            var built = new Class_IOFile().BuildNode_fromExcel(new Dictionary<string, string>
+            {
+                { "CPU", "1" }, { "ME3-0800-DC_1", "" }, { "CX99-0-0_2", "2" }, { "ME3-0004-DL_3", "" }, { "CX99-0-0_4", "3" }, { "ME3-0800-DC_5", "" }
+            });
+            Assert.Equal(new[] { "ME3-0800-DC_1", "CX99-0-0_2", "CX99-0-0_4" }, built[0].Children.Select(c => c.Name));
+            Assert.Equal("ME3-0004-DL_3", built[0].Children[1].Children.Single().Name);
+            Assert.Equal("ME3-0800-DC_5", built[0].Children[2].Children.Single().Name);
         }
 
         [Fact]

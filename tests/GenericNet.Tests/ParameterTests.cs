@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Configuratore_XC3.Model.Common;
 using Configuratore_XC3.ViewModel;
 using GenericNet.Model.Node;
 using GenericNet.Model.XML;
@@ -48,6 +49,32 @@ namespace GenericNet.Tests
             var analog = Table("ANALOG", "ME3-00R0-AL", 1);
             Assert.Equal("RadioBox", Row(analog, "Type of channel 1").type_control);
             Assert.Empty(Table("DO", "ME3-0800-DC", 2));
+        }
+
+        [Fact]
+        public void ReloadParametersAddsTheRowsOfTheBoardOnce()
+        {
+            var table = Table("ANALOG", "ME3-C000-AL_4", 1);
+            int rows = table.Count;
+
+            var reloaded = new XML_library().Reload_parameters(table, "ANALOG", "ME3-C000-AL_4", 1);
+
+            Assert.Equal(2 * rows, reloaded.Count);
+            var added = new ObservableCollection<List<Register>>(reloaded.Skip(rows));
+            Assert.False(Row(added, "Filter channel 1").onlyread);
+            Assert.True(Row(added, "Input bits").onlyread);
+            Assert.Equal("0-10V;4-20mA", Row(added, "Range channel 1").value);
+            Assert.Equal(2, Row(added, "Node status").dictReg.Count);
+        }
+
+        [Fact]
+        public void UtilityChecksNumbersAndNamesNodes()
+        {
+            Class_utility util = new Class_utility();
+            Assert.True(util.check_number("12.5"));
+            Assert.False(util.check_number("twelve"));
+            Assert.Equal("CX99-0-0 (SEO)", util.checkNameNode("EXP_5"));
+            Assert.Equal("CX99-0-0 (SEX)", util.checkNameNode("CX99-0-0_2"));
         }
 
         [Fact]
@@ -118,6 +145,10 @@ namespace GenericNet.Tests
             node.LoadNode(3, new Model.Network.Class_network.spix_member { ID = Model.Network.EN_SPIX_ID_DEVICE.SAIO });
             Assert.Equal("ADC 0 CONFIG", node._RegsDescr[(int)Class_node.eKreg_SAIO.K_TBL_SLAVE_ANI0_CFG]);
             Assert.Equal(16, node._RegsFlags[(int)Class_node.eKreg_SAIO.K_TBL_SLAVE_ANI1_Coff]);
+
+            node.LoadNode(4, new Model.Network.Class_network.spix_member { ID = (Model.Network.EN_SPIX_ID_DEVICE)0x70 });
+            Assert.Equal("HWFW_REV", node._RegsDescr[(int)Class_node.eKreg_common.K_TBL_REG_HWFW_REV]);
+            Assert.Equal(2, node._RegsFlags[(int)Class_node.eKreg_common.K_TBL_REG_STATUS]);
         }
     }
 }

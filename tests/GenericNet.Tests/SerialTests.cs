@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Configuratore_XC3.Model;
 using Configuratore_XC3.Model.Common;
+using Configuratore_XC3.Model.Node;
 using Configuratore_XC3.Model.Tree;
 using Configuratore_XC3.ViewModel;
 using GenericNet.Model.Network;
 using GenericNet.Model.Node;
+using GenericNet.Model.Serial_communication;
 using GenericNet.Model.Tree;
 using GenericNet.Model.User_interface;
 using GenericNet.ViewModel;
@@ -71,16 +71,44 @@ namespace GenericNet.Tests
         public void ReadParamGivesNoStatusWhenTheCpuAnswersSomethingElse()
         {
             using (var dev = new Cx3Device(null))
-            using (var fake = new FileStream(dev.Device, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
             {
-                new Thread(() =>
-                {
-                    byte[] b = new byte[256];
-                    try { while (fake.Read(b, 0, b.Length) > 0) { fake.Write(new[] { (byte)'?' }, 0, 1); fake.Flush(); } }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
-
+                dev.Answer("?");
                 Assert.Equal(Tuple.Create("0", ""), dev.Sc.ReadParam("1", "H000D", false));
+            }
+        }
+
+        [Fact]
+        public void CommandsReportAFailureWhenNothingIsSent()
+        {
+            Assert.False(new serial_communication().EEPROM_save(false));
+        }
+
+        [Fact]
+        public void EepromLoadOfAMalformedImageFails()
+        {
+            using (var dev = new Cx3Device(null))
+            {
+                dev.Answer("C20000XXXX" + new string('0', 14824));
+                Assert.Null(dev.Sc.EEPROM_load(new Class_params { CxConfig = new byte[7412] }, false).CxConfig);
+            }
+        }
+
+        [Fact]
+        public void AnalogRegistersAreReadAndNameTheBoard()
+        {
+            using (var dev = new Cx3Device(Cx3Device.Can + "reg 000A 000D 1234\nreg 0005 000F 8000\nreg 0006 000D 9000\n"))
+            {
+                Class_node node = new Class_node();
+                node.RegsToread(0x0D, 4);
+                var regs = node.ReadRegAnalog(dev.Sc, new Class_network(), 10);
+                Assert.Equal(10, regs[0].NodeIdx);
+                Assert.Equal(0x1234, regs[0].RegVal);
+
+                Class_utility util = new Class_utility();
+                Assert.Equal("", util.check_analog_configuration(dev.Sc, false, "5"));
+                Assert.Equal("", util.check_analog_configuration(dev.Sc, false, "6"));
+                dev.Sc.WriteParam("5", "H0010", "32768", false);
+                Assert.Equal("ME3-D000-AL", util.check_analog_configuration(dev.Sc, false, "5"));
             }
         }
 
@@ -230,6 +258,9 @@ namespace GenericNet.Tests
         [Fact]
         public void CommunicationPageReadsAndSavesTheCpuParameters()
         {
+            // a save before any CPU data was read has nothing to write
+            new CommunicationViewModel(new ObservableCollection<Dictionary<string, string>>(), new Class_network(), new UserManagement(), new serial_communication(), "User", new MainViewModel()).saveParam();
+
             using (var dev = new Cx3Device(Cx3Device.Can.Replace("card 01", "card 21") + "flags 0006\n"))
             {
                 Class_network net = new Class_network();

@@ -37,6 +37,7 @@ namespace GenericNet.Tests
                 page.ExChangeIOR();
                 page.ConnectPLC();
                 Assert.Equal(0x0070, Status(dev));
+                Assert.Equal("48", dev.Sc.cmd_ExchangeStop(false));
                 page.ExChangeIOS();
                 page.DisconnectPLC();
                 Assert.Equal(0x0020, Status(dev));
@@ -101,6 +102,12 @@ namespace GenericNet.Tests
                 Assert.Equal(Tuple.Create(0, "Stopping PLC"), tree.AutoNumSpix(dev.Sc, 0, "", false, false));
                 Assert.False(tree.Cmd_End);
                 Assert.Contains("02000000080000000000000000 ", dev.Sc.send_cmd("0: Tree"));
+                Assert.NotEqual("Finish AutoNum", tree.AutoNumSpix(dev.Sc, 0, "Stopping PLC", false, true).Item2);
+            }
+            using (var dev = new Cx3Device(null))
+            {
+                dev.Answer("?");
+                Assert.NotEqual(0, new TreeUtils().AutoNumSpix(dev.Sc, 0, "", false, false).Item1);
             }
         }
 
@@ -125,8 +132,10 @@ namespace GenericNet.Tests
 
                 dict["IpAddress"] = "10.0.0.9";
                 dev.Sc.writeParam_CPU(cpu, dict, false);
+                image.CxConfig[image.CxConfig.Length - 1] = 0x5A;
                 Assert.True(dev.Sc.EEPROM_send(image, false));
                 Assert.Equal("192.168.1.10", dev.Sc.ReadParam_CPU(cpu, false)["IpAddress"]);
+                Assert.Equal(0x5A, dev.Sc.EEPROM_load(new Class_params(), false).CxConfig.Last());
 
                 dev.Sc.writeParam_CPU(cpu, dict, false);
                 Assert.True(dev.Sc.EEPROM_FactoryRestore(false));

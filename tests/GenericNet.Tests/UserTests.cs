@@ -12,12 +12,14 @@ namespace GenericNet.Tests
     public class UserTests
     {
         [Fact]
-        public void FactoryLoginWithAWrongPasswordLeavesTheUserUnlogged()
+        public void FactoryLoginNeedsTheConfiguredPassword()
         {
             UserManagement users = new UserManagement();
 
             Assert.False(users.Connect_user("Factory", "not-the-password", new serial_communication()));
             Assert.Equal((int)Class_user.Level.LEVEL_0, users.userLevel);
+            Assert.True(users.Connect_user("Factory", "factory-test", new serial_communication()));
+            Assert.Equal((int)Class_user.Level.LEVEL_2, users.userLevel);
         }
 
         [Fact]

@@ -112,6 +112,7 @@ namespace GenericNet.Model.Serial_communication
             lock (_lockSerial)
             {
                 string buf = "";
+                int cnt = 0;
 
                 logger.Debug("TxBuf: " + cmd);
 
@@ -127,6 +128,9 @@ namespace GenericNet.Model.Serial_communication
                         buf = comPort.ReadExisting();
                         if (buf.Length == 0)
                         {
+                            //no answer within 5 s: the reply stays empty
+                            cnt += 1;
+                            if (cnt > 50) { break; }
                             Thread.Sleep(100);
                         }
                         else
@@ -165,13 +169,18 @@ namespace GenericNet.Model.Serial_communication
                         buf = comPort.ReadExisting();
                         if (buf.Length == 0)
                         {
+                            cnt += 1;
+                            if (cnt > 50) { return (buf); }
                             Thread.Sleep(100);
                         }
                         else
                         { 
+                             cnt = 0;
                              while ((buf.Length < (14834))){
-                            buf += comPort.ReadExisting();
-                            cnt += 1;
+                            Thread.Sleep(100);
+                            string part = comPort.ReadExisting();
+                            buf += part;
+                            cnt = (part.Length == 0) ? cnt + 1 : 0;
                             if (cnt > 10) { break; }
                              }
                            
@@ -204,7 +213,7 @@ namespace GenericNet.Model.Serial_communication
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -223,7 +232,7 @@ namespace GenericNet.Model.Serial_communication
 
                 AutoNumStartNode = 0;
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -240,7 +249,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -257,7 +266,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -292,10 +301,11 @@ namespace GenericNet.Model.Serial_communication
                 }
                 else
                 {
+                CxConfig.CxConfig = null;
                 return CxConfig;
                 }
             }
-            catch (Exception) { return CxConfig; }
+            catch (Exception) { CxConfig.CxConfig = null; return CxConfig; }
         }
 
 
@@ -308,7 +318,7 @@ namespace GenericNet.Model.Serial_communication
                 string txBuf = "C " + nodeIdx;
                 txBuf += Str4Hex(CxConfig.CxConfig.Length);
 
-                for (int i = 0; i < CxConfig.CxConfig.Length - 1; i++)
+                for (int i = 0; i < CxConfig.CxConfig.Length; i++)
                 {
                     txBuf += Str2Hex(CxConfig.CxConfig[i]);
                 }
@@ -318,7 +328,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -334,7 +344,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -350,7 +360,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -368,7 +378,7 @@ namespace GenericNet.Model.Serial_communication
                 {
                     utils.write_log(current_path + "\\system_log.txt", txBuf);
                 }
-                if (rxBuf != null) return true; else return false;
+                if (rxBuf.Length > 0) return true; else return false;
 
             }
             catch (Exception) { return false; }
@@ -389,7 +399,7 @@ namespace GenericNet.Model.Serial_communication
                     utils.write_log(current_path + "\\system_log.txt", txBuf);
                 }
 
-                return true;
+                return rxBuf.Length > 0;
 
             }
             catch (Exception) { return false; }
@@ -420,7 +430,7 @@ namespace GenericNet.Model.Serial_communication
                 rxBuf = send_cmd(txBuf);
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -437,7 +447,7 @@ namespace GenericNet.Model.Serial_communication
                 if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
 
 
-                return true;
+                return rxBuf.Length > 0;
             }
             catch (Exception) { return false; }
         }
@@ -481,7 +491,7 @@ namespace GenericNet.Model.Serial_communication
                     if (state == 11)
                     {
                         pntr = Convert.ToInt16(rxBuf.Substring(2, 4), 16);
-                        pntr = Convert.ToInt16(Str4Hex(pntr));
+                        pntr = Convert.ToInt16(Str4Hex(pntr), 16);
                         return pntr.ToString();
                     }
                     else {

@@ -72,9 +72,9 @@ namespace GenericNet.ViewModel
 									array0[i1] = Registers[currentRegister][0].value;
 								}
 								config = config + array0[i1];
-								loc_message = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Convert.ToInt32(config, 2).ToString(), EnableLog);
-								return;
 							}
+							loc_message = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Convert.ToInt32(config, 2).ToString(), EnableLog);
+							return;
 						}
 						else
 						{
@@ -189,7 +189,7 @@ namespace GenericNet.ViewModel
 						{
 							check = util.check_limits(Convert.ToDouble(Registers[currentRegister][0].value), Convert.ToDouble(Registers[currentRegister][0].range.Split(';')[1].Split('-')[0]), Convert.ToDouble(Registers[currentRegister][0].range.Split(';')[1].Split('-')[1]));
 						}
-						else if (Registers[currentRegister][0].mappatura != "" || Registers[currentRegister][0].mappatura != null)
+						else if (Registers[currentRegister][0].mappatura != "" && Registers[currentRegister][0].mappatura != null)
 							check = true;
 						else
 							check = util.check_limits(Convert.ToInt32(Registers[currentRegister][0].value), Convert.ToDouble(Registers[currentRegister][0].range.Split(';')[0]), Convert.ToDouble(Registers[currentRegister][0].range.Split(';')[1]));

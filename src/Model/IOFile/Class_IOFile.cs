@@ -52,7 +52,7 @@ namespace Configuratore_XC3.Model.IOFile
                 foreach (TreeViewItemNode n in tnc.Children)
                 {
                     if (type == 0)
-                        saveNodeExel(tnc.Children.OfType<TreeViewItemNode>().ToArray(), ref node, 0, sw);
+                        saveNodeExel(new TreeViewItemNode[] { n }, ref node, 0, sw);
                     else
                         saveNodeCSV(n,ref node, 0,sw);
                 }                                            
@@ -186,6 +186,7 @@ namespace Configuratore_XC3.Model.IOFile
                     if (node.Key.ToString() != tmp_s.ToString())            //this is a father node
                     {
                         tmp = new TreeViewItemNode { Name = node.Key.ToString() };
+                        firstItem.Children.Add(tmp);                //each father is inserted when it is found
                         b_find_node = true;                        
                         j++;
                     }
@@ -214,7 +215,6 @@ namespace Configuratore_XC3.Model.IOFile
                     }
                 }
             }
-            firstItem.Children.Add(tmp);                            //the first item(father) is inserte only at the end! 
             ObservableCollection<TreeViewItemNode> res = new ObservableCollection<TreeViewItemNode>(
                 new[] { firstItem });
 

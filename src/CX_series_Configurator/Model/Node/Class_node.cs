@@ -419,7 +419,7 @@ namespace GenericNet.Model.Node
 
                     textCommonReg();
 
-                    i = 0;
+                    i = Convert.ToInt32(eKreg_common.INTERNAL_REGISTERS);
                     while (i < _RegsDescr.Count() - 1)
                     {
                         _RegsDescr[i] = "";

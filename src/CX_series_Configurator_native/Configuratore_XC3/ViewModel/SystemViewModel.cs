@@ -701,7 +701,8 @@ namespace Configuratore_XC3.ViewModel
 
                 }
                 hex = "";
-                FormatStatus = binAlarmsnodes[6];
+                if (binAlarmsnodes.Length > 6)      // no status read: ask again
+                    FormatStatus = binAlarmsnodes[6];
             }
 
             logger.Debug("Format Completed");

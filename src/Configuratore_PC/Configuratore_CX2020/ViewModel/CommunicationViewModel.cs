@@ -13,6 +13,7 @@ using GenericNet.Model.Serial_communication;
 using GenericNet.Model.User_interface;
 using GenericNet.ViewModel;
 using Configuratore_CX3.ViewModel;
+using Configuratore_XC3.Model.Common;
 
 namespace Configuratore_XC3.ViewModel
 {
@@ -665,6 +666,7 @@ namespace Configuratore_XC3.ViewModel
             }
             catch (Exception e)
             {
+                CpuParameters = new Dictionary<string, string>();
             }
 
         }
@@ -675,9 +677,12 @@ namespace Configuratore_XC3.ViewModel
         public void saveParam()
         {
             SaveParamPopupIsOpen = false;
+            Class_utility utility = new Class_utility();
 
             try
             {
+                if (!CpuParameters.ContainsKey("Oem_Pwd"))      // no CPU parameters read: nothing to save
+                    return;
                 if (Convert.ToInt32(NBytesOutput) > 128 || Convert.ToInt32(NBytesOutput) < 0)
                 {
                     NBytesOutput = "";
@@ -697,7 +702,7 @@ namespace Configuratore_XC3.ViewModel
             CpuParameters["ProcImg_NOut"] = NBytesOutput;
             CpuParameters["ProcImg_NInp"] = NBytesInput;
 
-            if ((Convert.ToInt16(IP1) >= 0) && (Convert.ToInt16(IP1) <= 255) && (Convert.ToInt16(IP2) >= 0) && (Convert.ToInt16(IP2) <= 255) &&
+            if (utility.check_IP(IP1 + "." + IP2 + "." + IP3 + "." + IP4) && (Convert.ToInt16(IP1) >= 0) && (Convert.ToInt16(IP1) <= 255) && (Convert.ToInt16(IP2) >= 0) && (Convert.ToInt16(IP2) <= 255) &&
                 (Convert.ToInt16(IP3) >= 0) && (Convert.ToInt16(IP3) <= 255) && (Convert.ToInt16(IP4) >= 0) && (Convert.ToInt16(IP4) <= 255))
             {
                 CpuParameters["IpAddress"] = IP1 + "." + IP2 + "." + IP3 + "." + IP4;
@@ -708,7 +713,7 @@ namespace Configuratore_XC3.ViewModel
             }
 
 
-            if ((Convert.ToInt16(IPM1) >= 0) && (Convert.ToInt16(IPM1) <= 255) && (Convert.ToInt16(IPM2) >= 0) && (Convert.ToInt16(IPM2) <= 255) &&
+            if (utility.check_IP(IPM1 + "." + IPM2 + "." + IPM3 + "." + IPM4) && (Convert.ToInt16(IPM1) >= 0) && (Convert.ToInt16(IPM1) <= 255) && (Convert.ToInt16(IPM2) >= 0) && (Convert.ToInt16(IPM2) <= 255) &&
                 (Convert.ToInt16(IPM3) >= 0) && (Convert.ToInt16(IPM3) <= 255) && (Convert.ToInt16(IPM4) >= 0) && (Convert.ToInt16(IPM4) <= 255))
             {
                 CpuParameters["IpSubnetMask"] = IPM1 + "." + IPM2 + "." + IPM3 + "." + IPM4;
@@ -719,7 +724,7 @@ namespace Configuratore_XC3.ViewModel
             }
 
 
-            if ((Convert.ToInt16(IPG1) >= 0) && (Convert.ToInt16(IPG1) <= 255) && (Convert.ToInt16(IPG2) >= 0) && (Convert.ToInt16(IPG2) <= 255) &&
+            if (utility.check_IP(IPG1 + "." + IPG2 + "." + IPG3 + "." + IPG4) && (Convert.ToInt16(IPG1) >= 0) && (Convert.ToInt16(IPG1) <= 255) && (Convert.ToInt16(IPG2) >= 0) && (Convert.ToInt16(IPG2) <= 255) &&
                 (Convert.ToInt16(IPG3) >= 0) && (Convert.ToInt16(IPG3) <= 255) && (Convert.ToInt16(IPG4) >= 0) && (Convert.ToInt16(IPG4) <= 255))
             {
                 CpuParameters["IpGateway"] = IPG1 + "." + IPG2 + "." + IPG3 + "." + IPG4;
@@ -731,7 +736,7 @@ namespace Configuratore_XC3.ViewModel
 
 
             CpuParameters["SWrot1"] = SWrot1;
-            CpuParameters["SWrot10"] = SWrot10;
+            CpuParameters["SWrot10"] = _SWrot10;
             CpuParameters["ExtName"] = ExtName.Trim();
             CpuParameters["Board_SN_number"] = SerialNumber;
             if (VisibilityIPFields)

@@ -280,7 +280,7 @@ namespace Configuratore_XC3.Model.Common
             {
                 double d;
                 bool res = double.TryParse(Convert.ToString(value), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out d);
-                return true;
+                return res;
             }catch(Exception ex)
             {
                 return false;
@@ -420,7 +420,7 @@ namespace Configuratore_XC3.Model.Common
             if (analog_config.Count == 0)
                 return "";
 
-            if(! analog_config.ContainsKey("output0") && ! analog_config.ContainsKey("output1"))
+            if(! analog_config.ContainsKey("output0") && ! analog_config.ContainsKey("output1") && analog_config.Count == 2)
             {
                 if ( analog_config["input0"] &&  analog_config["input1"])
                     return "ME3-C000-AL";
@@ -431,7 +431,7 @@ namespace Configuratore_XC3.Model.Common
 
                 return "";
             }
-            else if(! analog_config.ContainsKey("input0") && ! analog_config.ContainsKey("input1"))
+            else if(! analog_config.ContainsKey("input0") && ! analog_config.ContainsKey("input1") && analog_config.Count == 2)
             {
 
                 if ( analog_config["output0"] &&  analog_config["output1"])
@@ -550,7 +550,7 @@ namespace Configuratore_XC3.Model.Common
             {
                 nodo_sel = "CX99-0-0 (SEO)";
             }
-            if (nodo_sel.Contains("CX99"))
+            else if (nodo_sel.Contains("CX99"))
             {
                 nodo_sel = "CX99-0-0 (SEX)";
             }

@@ -946,7 +946,7 @@ namespace GenericNet.Model.XML
             if (nodo_sel.Contains("ME3-00Y0-AL")) { nodo_sel = "ME3-00Y0-AL"; }
 
             if (nodo_sel.Contains("EXP")) { nodo_sel = "CX99-0-0 (SEO)"; }
-            if (nodo_sel.Contains("CX99")) { nodo_sel = "CX99-0-0 (SEX)"; }
+            else if (nodo_sel.Contains("CX99")) { nodo_sel = "CX99-0-0 (SEX)"; }
             if (nodo_sel.Contains("CX01")) { nodo_sel = "CX01-0-0 Profibus (CPU)"; }
             if (nodo_sel.Contains("CX02")) { nodo_sel = "CX02-0-0 DeviceNet (CPU)"; }
             if (nodo_sel.Contains("CX03")) { nodo_sel = "CX03-0-0 CanOpen (CPU)"; }
@@ -954,40 +954,42 @@ namespace GenericNet.Model.XML
             if (nodo_sel.Contains("CX06")) { nodo_sel = "CX06-0-0 ProfiNet (CPU)"; }
             if (nodo_sel.Contains("CX05")) { nodo_sel = "CX05-0-0 EtherCat (CPU)"; }
 
-            for (int i = 0; i < TableParam.Count; i++)
+            int rows = TableParam.Count;        // the reloaded rows are added after these
+            for (int i = 0; i < rows; i++)
             {
                 Register tmpV = new Register(false);
                 List<Register> l = new List<Register>();
                 tmpV.list_value = new string[100];
+                tmpV.dictReg = new Dictionary<string, string>();
+                tmpV.dictReg_vis = new Dictionary<string, string>();
 
                 if (TableParam[i][0].code_register != null && TableParam[i][0].board_name.Contains(nodo_sel) && (Convert.ToInt32(TableParam[i][0].level_operation) <= level))
                 {
                     tmpV.board_name = TableParam[i][0].board_name;
                     tmpV.code_register = TableParam[i][0].code_register;
                     tmpV.description_register = TableParam[i][0].description_register;
-                    tmpV.value = TableParam[i][0].list_value.ToString();
+                    tmpV.value = string.Join(";", TableParam[i][0].list_value.Where(v => v != null));
                     for (int j = 0; j < tmpV.value.Split(';').Count(); j++)
                     {
                         tmpV.list_value[j] = tmpV.value.Split(';')[j];
-                        if (regP[i].range.Contains("ON") && !tmpV.list_value[j].Contains("spare"))
+                        if (TableParam[i][0].range.Contains("ON") && !tmpV.list_value[j].Contains("spare"))
                         {
                             tmpV.dictReg.Add(tmpV.list_value[j], GenericUtility.getCurrentPath() + "\\Images\\1.png");
                             tmpV.dictReg_vis.Add(tmpV.list_value[j], GenericUtility.getCurrentPath() + "\\Images\\1.png");
                         }
-                        else if (regP[i].range.Contains("ON") && tmpV.list_value[j].Contains("spare"))
+                        else if (TableParam[i][0].range.Contains("ON") && tmpV.list_value[j].Contains("spare"))
                             tmpV.dictReg_vis.Add(tmpV.list_value[j], GenericUtility.getCurrentPath() + "\\Images\\1.png");
                     }
                     tmpV.range = TableParam[i][0].range;
                     tmpV.unit = TableParam[i][0].unit;
-                    regP[i].onlyread = true;
-                    if (tmpV.operation_type == "W")
-                    {
-                        regP[i].img_edit = GenericUtility.getCurrentPath() + "\\Images\\edit_field.png";
-                        regP[i].onlyread = false;
-                    }
-                    tmpV.onlyread = regP[i].onlyread;
                     tmpV.level_operation = TableParam[i][0].level_operation;
                     tmpV.operation_type = TableParam[i][0].operation_type;
+                    tmpV.onlyread = true;
+                    if (tmpV.operation_type == "W")
+                    {
+                        tmpV.img_edit = GenericUtility.getCurrentPath() + "\\Images\\edit_field.png";
+                        tmpV.onlyread = false;
+                    }
 
                     tmpV.enable_write = TableParam[i][0].enable_write;
                     tmpV.enable_read = TableParam[i][0].enable_read;

@@ -37,7 +37,7 @@ namespace GenericNet.Model.Node
                         node_info[i].Add = Convert.ToInt16(result.Substring(7, 4), 16);
                         node_info[i].RegN = Convert.ToInt16(result.Substring(12, 4), 16);
                         node_info[i].RegVal = Convert.ToInt16(result.Substring(17, 4), 16);
-                        node_info[i].NodeIdx = Convert.ToInt32(idx_hex_servonode);
+                        node_info[i].NodeIdx = Convert.ToInt32(idx_hex_servonode, 16);
                     }
                 }
                 return node_info;

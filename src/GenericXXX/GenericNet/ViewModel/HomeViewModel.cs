@@ -96,6 +96,7 @@ namespace GenericNet.ViewModel
                     }
 
                 }
+                else z++;
             }
             enableWrite = true;
             setHeaderAnalogStatusGrid();
@@ -124,7 +125,7 @@ namespace GenericNet.ViewModel
                         }
                         else
                         {
-                            if (Channel1Analog == "")
+                            if (Channel0Analog == "")
                             {
                                 Channel0Analog = "channel 1 OUT";
                                 countTime = 0;
@@ -579,16 +580,16 @@ namespace GenericNet.ViewModel
             {
                 if (Registers[currentRegister][0].label != "")
                 {
-                    if (Registers[currentRegister][0].value == "ON" || Registers[currentRegister][0].value == Registers[currentRegister][0].label.Split(';')[1])
+                    if (Registers[currentRegister][0].value == "ON" || Registers[currentRegister][0].value == Registers[currentRegister][0].label.Split(';')[0])
                     {
                         Registers[currentRegister][0].value = "1";
                     }
-                    if (Registers[currentRegister][0].value == "OFF" || Registers[currentRegister][0].value == Registers[currentRegister][0].label.Split(';')[0])
+                    if (Registers[currentRegister][0].value == "OFF" || Registers[currentRegister][0].value == Registers[currentRegister][0].label.Split(';')[1])
                     {
                         Registers[currentRegister][0].value = "0";
                     }
 
-                    if (Registers[currentRegister][0].value != "OFF" && Registers[currentRegister][0].value != "ON")
+                    if (Registers[currentRegister][0].value != "0" && Registers[currentRegister][0].value != "1")
                     {
                         return;
                     }
@@ -715,6 +716,7 @@ namespace GenericNet.ViewModel
                             double tmp_d = Math.Round((Convert.ToDouble(Registers[currentRegister][0].value) * 3300.0 / 36300.0) * 1240.909090909091, 2);
                             Registers[currentRegister][0].value = Math.Round(tmp_d, 0).ToString();
                             Int32.Parse(Registers[currentRegister][0].value, System.Globalization.NumberStyles.HexNumber).ToString();
+                            var res7 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
                         }
                         else
                         {

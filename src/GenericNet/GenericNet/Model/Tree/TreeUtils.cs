@@ -125,6 +125,8 @@ namespace GenericNet.Model.Tree
                     return Tuple.Create(true, lst_node_string, lst_node_err);
                 }
 
+                lst_node1.Clear();
+                lst_node2.Clear();
                 for (int i = 0; i < tn1.Children.Count; i++)
                 {
                     if (!tn1.Children[i].Name.Split('_')[0].Contains("Dummy"))
@@ -611,7 +613,7 @@ namespace GenericNet.Model.Tree
                 }
                 catch (Exception)
                 {
-                    err_code = 0;
+                    err_code = -1;
                     return Tuple.Create(err_code, Message_status);
                 }
                 ///// Forced restore Spix.
@@ -723,8 +725,11 @@ namespace GenericNet.Model.Tree
                         return Tuple.Create(err_code, Message_status);
                     }
                 }
-                Message_status = "Finish AutoNum";
-                err_code = 10;
+                if (Cmd_End)
+                {
+                    Message_status = "Finish AutoNum";
+                    err_code = 10;
+                }
             }
             return Tuple.Create(err_code, Message_status);
         }
@@ -779,6 +784,8 @@ namespace GenericNet.Model.Tree
                     // Do nothing
                     return false;
                 }
+                lst_dummy1.Clear();
+                lst_dummy2.Clear();
                 GetRecursiveDummy(node1, node2);
 
                 bool checkDummy = check_lst_dummy();

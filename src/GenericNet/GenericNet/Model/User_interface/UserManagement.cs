@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Windows;
 using System.IO;
 using System.Windows.Controls;
@@ -41,7 +42,7 @@ namespace GenericNet.Model.User_interface
                     userLevel = (int)Class_user.Level.LEVEL_1;      //CUSTOMER
                     break;
                 case "Factory":
-                    if (password == "<FACTORY_PASSWORD>")			        //customer(L1) e factory (L2)
+                    if (password == ConfigurationManager.AppSettings["FactoryPassword"])			        //customer(L1) e factory (L2)
                     {
                         a = true;
                         userLevel = (int)Class_user.Level.LEVEL_2;   //FACTORY

@@ -391,17 +391,17 @@ namespace GenericNet.Model.Node
             {
                 if (cmp == 0)
                 {
-                    trT2 = check_nodo(NN, val, test, DataTree,sup);
+                    trT2 = check_nodo(NN, val, test, val,sup);
                 }
                 else
-                    trT2 = check_nodo(NN, val, test, trT2,sup);
+                    return check_nodo(NN, val, test, trT2,sup);
 
                 if (trT2 != null)
                 {
                     return trT2;
                 }
             }
-            return trT2;
+            return null;
         }
 
         public string getBackgroundColor(Class_network net, int index)
