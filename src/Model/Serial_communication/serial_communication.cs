@@ -1178,17 +1178,17 @@ namespace GenericNet.Model.Serial_communication
 
 
  
-        public void cmd_IOWriteOut(bool check_log, double value, int stringLenght, int res)
+        public void cmd_IOWriteOut(bool check_log, double value, int bitOffset, int bitCount)
         {
             string rxBuf, txBuf;
             int num = 0;
             int msg, err, pntr;
-            string node = Str4Hex(stringLenght);
+            string offset = Str4Hex(bitOffset);
             string val = DoubleToHex(value, 2);
             val = Str4Hex(val);
 
-            string StrLenth = Str4Hex(res);
-            txBuf = "A " + node  + " " + val + " " + StrLenth + " : IOWriteOut";
+            string StrLenth = Str4Hex(bitCount);
+            txBuf = "A " + offset  + " " + val + " " + StrLenth + " : IOWriteOut";
             rxBuf = send_cmd(txBuf);
             if (check_log) utils.write_log(current_path + "\\system_log.txt", txBuf);
             if (check_log) utils.write_log(current_path + "\\system_log.txt", rxBuf);
