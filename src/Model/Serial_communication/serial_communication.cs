@@ -418,7 +418,7 @@ namespace GenericNet.Model.Serial_communication
                 txBuf += "\r";
                 for (int i = 0; i < TableDummy.Count; i++)
                 {
-                    txBuf += Str2Hex(Convert.ToInt16("253"));
+                    txBuf += Str2Hex((int)GenericNet.Model.Network.EN_SPIX_ID_DEVICE.DUMMY);
                     txBuf += Str4Hex(Convert.ToInt16(TableDummy[i][0].Addr));
                     txBuf += Str4Hex(Convert.ToInt16(TableDummy[i][0].NBitsInp));
                     txBuf += Str4Hex(Convert.ToInt16(TableDummy[i][0].NBitsOut));
