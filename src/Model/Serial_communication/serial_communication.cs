@@ -558,10 +558,10 @@ namespace GenericNet.Model.Serial_communication
 
             node_b = Str4Hex(Convert.ToInt32(node));
 
-            register = register.Split('&')[0].Split('H')[1].ToString();
+            register = register.Split('&')[0].Split('H')[1];
             int num = int.Parse(register, System.Globalization.NumberStyles.HexNumber);
 
-            add_h = Str4Hex(Convert.ToInt32(num));
+            add_h = Str4Hex(num);
 
             txBuf = "5 " + node_b + " " + add_h + " : RegRead";
 
@@ -610,7 +610,7 @@ namespace GenericNet.Model.Serial_communication
             for (int i = 0; i < nodo_rg.Count(); i++)
             {
                 //Build the string to the node
-                node_b = Str4Hex(Convert.ToInt32(ind_add));
+                node_b = Str4Hex(ind_add);
 
                 int num = i;
 
@@ -667,14 +667,14 @@ namespace GenericNet.Model.Serial_communication
             for (int i = 0; i < nodo_rg.Count(); i++)
             {
                 //Build the string to the node
-                node_b = Str4Hex(Convert.ToInt32(nodo_rg[i].Add));
+                node_b = Str4Hex(nodo_rg[i].Add);
 
                 //Build the string to the register
                 //Indexing
-                add_h = Str4Hex(Convert.ToInt32(i));
+                add_h = Str4Hex(i);
 
 
-                val_b = Str4Hex(Convert.ToInt32(nodo_rg[i].RegVal));
+                val_b = Str4Hex(nodo_rg[i].RegVal);
 
                 txBuf = "4 " + node_b + " " + add_h + " " + val_b + " : RegWrite";
 
@@ -756,9 +756,9 @@ namespace GenericNet.Model.Serial_communication
 
 
             node_b = Str4Hex(Convert.ToInt32(node));
-            register = register.Split('&')[0].Split('H')[1].ToString();
+            register = register.Split('&')[0].Split('H')[1];
             int num = int.Parse(register, System.Globalization.NumberStyles.HexNumber);
-            add_h = Str4Hex(Convert.ToInt64(num));
+            add_h = Str4Hex(num);
 
             val_b = Str4Hex(Convert.ToInt64(value));
 
@@ -904,7 +904,7 @@ namespace GenericNet.Model.Serial_communication
                             dict.Add("IpGateway", ipgate_str);
                             pntr += 8;
                             CPU._ExtName = utils.StrNStrg(rxBuf.Substring(pntr, 16), 16);
-                            dict.Add("ExtName", CPU._ExtName.ToString().Trim());
+                            dict.Add("ExtName", CPU._ExtName.Trim());
                             pntr += 16;
                             CPU._Flags = Convert.ToUInt16(rxBuf.Substring(pntr, 4), 16);
                             dict.Add("Flags", CPU._Flags.ToString());
@@ -927,7 +927,7 @@ namespace GenericNet.Model.Serial_communication
                                 if (rxBuf.Length > 102)
                                 {
                                     CPU._Board_MacAddress = utils.StrNStrg(rxBuf.Substring(pntr, 17), 17);
-                                    dict.Add("Board_MacAddress", CPU._Board_MacAddress.ToString());
+                                    dict.Add("Board_MacAddress", CPU._Board_MacAddress);
                                     pntr += 17;
                                 }
                             }  
@@ -968,10 +968,10 @@ namespace GenericNet.Model.Serial_communication
 
                 if (aL > 255 || aL < 0) return 0;
 
-                if (cnt == 0) return IP = (Convert.ToUInt64(IP) & 0x00FFFFFF) | (Convert.ToUInt64(aL) << 24);
-                if (cnt == 1) return IP = (Convert.ToUInt64(IP) & 0xFF00FFFF) | (Convert.ToUInt64(aL) << 16);
-                if (cnt == 2) return IP = (Convert.ToUInt64(IP) & 0xFFFF00FF) | (Convert.ToUInt64(aL) << 8);
-                if (cnt == 3) return IP = (Convert.ToUInt64(IP) & 0xFFFFFF00) | (Convert.ToUInt64(aL) << 0);
+                if (cnt == 0) return (IP & 0x00FFFFFF) | (aL << 24);
+                if (cnt == 1) return (IP & 0xFF00FFFF) | (aL << 16);
+                if (cnt == 2) return (IP & 0xFFFF00FF) | (aL << 8);
+                if (cnt == 3) return (IP & 0xFFFFFF00) | (aL << 0);
                 else return 0;
             }
             catch (Exception)
