@@ -590,8 +590,7 @@ namespace GenericNet.Model.Serial_communication
                 }
             }
             Thread.Sleep(10);
-            Tuple<string, string> a = StatusRead(Convert.ToBoolean(check_log));
-            return a;
+            return StatusRead(check_log);
         }
 
 
@@ -612,11 +611,9 @@ namespace GenericNet.Model.Serial_communication
                 //Build the string to the node
                 node_b = Str4Hex(ind_add);
 
-                int num = i;
-
                 //Build the string to the register
                 //Indexing
-                add_h = Str4Hex(Convert.ToInt32(num));
+                add_h = Str4Hex(i);
 
                 txBuf = "5 " + node_b + " " + add_h + " : RegRead";
 
@@ -946,20 +943,17 @@ namespace GenericNet.Model.Serial_communication
         public string UlongToIPString(ulong IP)
         {
          
-            string aL = IP.ToString();
-            ulong octet1 = (Convert.ToUInt64(aL) >> 24) & 0xFF;
-            ulong octet2 = (Convert.ToUInt64(aL) >> 16) & 0xFF;
-            ulong octet3 = (Convert.ToUInt64(aL) >> 8) & 0xFF;
-            ulong octet4 = (Convert.ToUInt64(aL) >> 0) & 0xFF;
-            string ipString = octet1.ToString() + "." + octet2.ToString() + "." + octet3.ToString() + "." + octet4.ToString();
-            return ipString;
+            ulong octet1 = (IP >> 24) & 0xFF;
+            ulong octet2 = (IP >> 16) & 0xFF;
+            ulong octet3 = (IP >> 8) & 0xFF;
+            ulong octet4 = (IP >> 0) & 0xFF;
+            return octet1.ToString() + "." + octet2.ToString() + "." + octet3.ToString() + "." + octet4.ToString();
         }
 
         public ulong IpToUlong(string ottetto, string OriginalIp, int cnt)
         {
             ulong aL;
-            string original_ip=OriginalIp;
-            ulong IP = Convert.ToUInt64(original_ip);
+            ulong IP = Convert.ToUInt64(OriginalIp);
 
             try
             {
@@ -1173,7 +1167,7 @@ namespace GenericNet.Model.Serial_communication
         {
             string sMsg, rxBuf;
             sMsg = "3 0000 : AutoNumStore";
-            string rr = send_cmd(sMsg);
+            send_cmd(sMsg);
         }
 
 
