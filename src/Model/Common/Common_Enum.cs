@@ -27,8 +27,8 @@ namespace Configuratore_XC3.Model.Common
             }
             else
             {
-                var d = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
-                return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source), d);
+                var settings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+                return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source), settings);
             }
         }
     }
