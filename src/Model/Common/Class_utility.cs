@@ -1060,13 +1060,13 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H000F");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000F"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000F"] + 4][0].value.Contains("12"))
                 {
                     anVal.header1 = Math.Round(Convert.ToDouble(DataItemsAn[1][0].Measure) / 16 * 10 / 4095, 2).ToString();
                     if (Convert.ToDouble(anVal.header1) > 10)
                         MessageBox.Show("Warning: Input voltage dangerous on channel1!");
                 }
-                if (registers[responsedictReg_vis["H000F"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000F"] + 4][0].value.Contains("8"))
                 {
                     anVal.header1 = Math.Round(Convert.ToDouble(DataItemsAn[1][0].Measure) * 10 / 255, 2).ToString();
                     if (Convert.ToDouble(anVal.header1) > 10)
@@ -1078,11 +1078,11 @@ namespace Configuratore_XC3.Model.Common
                 int progr = 4;
                 lstRegs.Add("H000D");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000D"]+progr][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000D"]+progr][0].value.Contains("12"))
                 {
                     anVal.header1 = Math.Round(Convert.ToDouble(DataItemsAn[1][0].Measure) / 16 * 10 / 4095, 2).ToString();
                 }
-                if (registers[responsedictReg_vis["H000D"] + progr][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000D"] + progr][0].value.Contains("8"))
                 {
                     anVal.header1 = Math.Round(Convert.ToDouble(DataItemsAn[1][0].Measure) * 10 / 255, 2).ToString();
                 }
@@ -1091,13 +1091,13 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H000F");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000F"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000F"] + 4][0].value.Contains("12"))
                 {
                     anVal.header1 = Math.Round((Convert.ToDouble(DataItemsAn[1][0].Measure) / 16 * 16 / 4095) + 4, 2).ToString();
                     if (Convert.ToDouble(anVal.header1) > 20)
                         MessageBox.Show("Warning: Input current dangerous on channel1!");
                 }
-                if (registers[responsedictReg_vis["H000F"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000F"] + 4][0].value.Contains("8"))
                 {
                     anVal.header1 = Math.Round((Convert.ToDouble(DataItemsAn[1][0].Measure) * 16 / 255) + 4, 2).ToString();
                     if (Convert.ToDouble(anVal.header1) > 20)
@@ -1108,11 +1108,11 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H000D");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000D"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000D"] + 4][0].value.Contains("12"))
                 {
                     anVal.header1 = Math.Round((Convert.ToDouble(DataItemsAn[1][0].Measure) / 16 * 16 / 4095) + 4, 2).ToString();
                 }
-                if (registers[responsedictReg_vis["H000D"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000D"] + 4][0].value.Contains("8"))
                 {
                     anVal.header1 = Math.Round((Convert.ToDouble(DataItemsAn[1][0].Measure) * 16 / 255) + 4, 2).ToString();
                 }
@@ -1121,14 +1121,14 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H0010");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H0010"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H0010"] + 4][0].value.Contains("12"))
                 {
                     anVal.header2 = Math.Round(Convert.ToDouble(DataItemsAn[2][0].Measure) / 16 * 10 / 4095, 2).ToString();
                     if (Convert.ToDouble(anVal.header2) > 10)
                         MessageBox.Show("Warning: Input voltage dangerous on channel2!");
                 }
 
-                if (registers[responsedictReg_vis["H0010"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H0010"] + 4][0].value.Contains("8"))
                 {
                     anVal.header2 = Math.Round(Convert.ToDouble(DataItemsAn[2][0].Measure) * 10 / 255, 2).ToString();
                     if (Convert.ToDouble(anVal.header2) > 10)
@@ -1139,12 +1139,12 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H000E");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000E"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000E"] + 4][0].value.Contains("12"))
                 {
                     anVal.header2 = Math.Round(Convert.ToDouble(DataItemsAn[2][0].Measure) / 16 * 10 / 4095, 2).ToString();
                 }
 
-                if (registers[responsedictReg_vis["H000E"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000E"] + 4][0].value.Contains("8"))
                 {
                     anVal.header2 = Math.Round(Convert.ToDouble(DataItemsAn[2][0].Measure) * 10 / 255, 2).ToString();
                 }
@@ -1153,14 +1153,14 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H0010");
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H0010"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H0010"] + 4][0].value.Contains("12"))
                 {
                     anVal.header2 = Math.Round((Convert.ToDouble(DataItemsAn[2][0].Measure) / 16 * 16 / 4095) + 4, 2).ToString();
                     if (Convert.ToDouble(anVal.header2) > 20)
                         MessageBox.Show("Warning: Input current dangerous on channel2!");
                 }
 
-                if (registers[responsedictReg_vis["H0010"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H0010"] + 4][0].value.Contains("8"))
                 {
                     anVal.header2 = Math.Round((Convert.ToDouble(DataItemsAn[2][0].Measure) * 16 / 255) + 4, 2).ToString();
                     if (Convert.ToDouble(anVal.header2) > 20)
@@ -1171,12 +1171,12 @@ namespace Configuratore_XC3.Model.Common
             {
                 lstRegs.Add("H000E"); 
                 var responsedictReg_vis = searchRegisters(lstRegs, registers);
-                if (registers[responsedictReg_vis["H000E"] + 4][0].value.ToString().Contains("12"))
+                if (registers[responsedictReg_vis["H000E"] + 4][0].value.Contains("12"))
                 {
                     anVal.header2 = Math.Round((Convert.ToDouble(DataItemsAn[2][0].Measure) / 16 * 16 / 4095) + 4, 2).ToString();
                 }
 
-                if (registers[responsedictReg_vis["H000E"] + 4][0].value.ToString().Contains("8"))
+                if (registers[responsedictReg_vis["H000E"] + 4][0].value.Contains("8"))
                 {
                     anVal.header2 = Math.Round((Convert.ToDouble(DataItemsAn[2][0].Measure) * 16 / 255) + 4, 2).ToString();
                 }
