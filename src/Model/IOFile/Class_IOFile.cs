@@ -74,13 +74,13 @@ namespace Configuratore_XC3.Model.IOFile
             for (int i = 0; i < table_grid.Count; i++)
             {
                 sr.WriteLine("<DummyNode>");
-                reg1 = table_grid[i].Split(';')[0].ToString();
+                reg1 = table_grid[i].Split(';')[0];
                 sr.WriteLine("Addr" + " " + reg1);
-                reg2 = table_grid[i].Split(';')[1].ToString();
+                reg2 = table_grid[i].Split(';')[1];
                 sr.WriteLine("AddContentHole" + " " + reg2);
-                nbitInp = table_grid[i].Split(';')[2].ToString();
+                nbitInp = table_grid[i].Split(';')[2];
                 sr.WriteLine("NBitInp" + " " + nbitInp);
-                nbitOut = table_grid[i].Split(';')[3].ToString();
+                nbitOut = table_grid[i].Split(';')[3];
                 sr.WriteLine("NBitOut" + " " + nbitOut);
                 sr.WriteLine("</DummyNode>");
             }
@@ -167,8 +167,8 @@ namespace Configuratore_XC3.Model.IOFile
             int index = 0;                  //count how many child node of type father build
             var dictionaryEnumerator = dict.First();        //first element of Dictionary (node that is a leafe)
             string key = dictionaryEnumerator.Key;
-            dict_first.Add(key.ToString(), dict[key].ToString());           //insert the 1st item in a temporary dictionary because there'is at least one son (the first item of the dictionary)                                   
-            TreeViewItemNode firstItem = new TreeViewItemNode { Name = key.ToString() };           //insert the 1st item in the Treeview
+            dict_first.Add(key, dict[key]);           //insert the 1st item in a temporary dictionary because there'is at least one son (the first item of the dictionary)                                   
+            TreeViewItemNode firstItem = new TreeViewItemNode { Name = key };           //insert the 1st item in the Treeview
             TreeViewItemNode tmp = null;
 
             ///create node father> one for each  FATHER
@@ -183,9 +183,9 @@ namespace Configuratore_XC3.Model.IOFile
                     string tmp_s = dict_first.FirstOrDefault(x => x.Value == node.Value).Key;       //search the node in the sub-dictionary in order to understand if is a Father or not    (default=null)                   
 
                     if (tmp_s == null) tmp_s = (j).ToString();                                                       
-                    if (node.Key.ToString() != tmp_s.ToString())            //this is a father node
+                    if (node.Key != tmp_s)            //this is a father node
                     {
-                        tmp = new TreeViewItemNode { Name = node.Key.ToString() };
+                        tmp = new TreeViewItemNode { Name = node.Key };
                         firstItem.Children.Add(tmp);                //each father is inserted when it is found
                         b_find_node = true;                        
                         j++;
@@ -200,7 +200,7 @@ namespace Configuratore_XC3.Model.IOFile
                     {
                         if(node.Key!="")
                         {
-                            TreeViewItemNode Father_Node = new TreeViewItemNode { Name = node.Key.ToString() };
+                            TreeViewItemNode Father_Node = new TreeViewItemNode { Name = node.Key };
                             tmp.Children.Add(Father_Node);
                         }                        
                     }
@@ -208,7 +208,7 @@ namespace Configuratore_XC3.Model.IOFile
                     {
                         if (node.Key != "") 
                         {
-                            TreeViewItemNode Leaf_Node = new TreeViewItemNode { Name = node.Key.ToString() };
+                            TreeViewItemNode Leaf_Node = new TreeViewItemNode { Name = node.Key };
                             firstItem.Children.Add(Leaf_Node);
                             index++;
                         }                                                                   
