@@ -165,8 +165,8 @@ namespace Configuratore_XC3.Model.IOFile
             bool b_find_node = false;
             int j = 1;                      //index for the register number to built 
             int index = 0;                  //count how many child node of type father build
-            var dictionaryEnumerator = dict.First();        //first element of Dictionary (node that is a leafe)
-            string key = dictionaryEnumerator.Key;
+            var firstEntry = dict.First();        //first element of Dictionary (node that is a leafe)
+            string key = firstEntry.Key;
             dict_first.Add(key, dict[key]);           //insert the 1st item in a temporary dictionary because there'is at least one son (the first item of the dictionary)                                   
             TreeViewItemNode firstItem = new TreeViewItemNode { Name = key };           //insert the 1st item in the Treeview
             TreeViewItemNode tmp = null;
