@@ -65,8 +65,7 @@ namespace GenericNet.Model.User_interface
         // -------------------- USER DISCONNECT ---------------- //
         public string Disconnect_user()
         {
-            string a = "User";
-            return a;
+            return "User";
         }
 
         //  --------------------- FUNCTION EXTRACT PWD ---------------------
@@ -121,8 +120,7 @@ namespace GenericNet.Model.User_interface
                 _ButtonVisibilityL3 = true;
             }
 
-            Tuple<bool, bool> VisibilityBottons = Tuple.Create(_ButtonVisibilityL2, _ButtonVisibilityL3);
-            return VisibilityBottons;
+            return Tuple.Create(_ButtonVisibilityL2, _ButtonVisibilityL3);
         }
     }
 }
