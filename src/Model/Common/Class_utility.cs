@@ -279,8 +279,7 @@ namespace Configuratore_XC3.Model.Common
             try
             {
                 double d;
-                bool res = double.TryParse(Convert.ToString(value), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out d);
-                return res;
+                return double.TryParse(value, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out d);
             }catch(Exception ex)
             {
                 return false;
