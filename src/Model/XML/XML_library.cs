@@ -151,23 +151,23 @@ namespace GenericNet.Model.XML
                 foreach (var AddressXml in vauData.Elements("Addr"))
                 {
 
-                    lst_Addr.Add((string)AddressXml.Attribute("text").Value);
+                    lst_Addr.Add(AddressXml.Attribute("text").Value);
                 }
 
                 foreach (var AddressXml in vauData.Elements("AddContentHole"))
                 {
 
-                    lst_AddrHole.Add((string)AddressXml.Attribute("text").Value);
+                    lst_AddrHole.Add(AddressXml.Attribute("text").Value);
                 }
                 foreach (var AddressXml in vauData.Elements("NBitInp"))
                 {
 
-                    lst_NbitInp.Add((string)AddressXml.Attribute("text").Value);
+                    lst_NbitInp.Add(AddressXml.Attribute("text").Value);
                 }
                 foreach (var AddressXml in vauData.Elements("NBitOut"))
                 {
 
-                    lst_NbitOut.Add((string)AddressXml.Attribute("text").Value);
+                    lst_NbitOut.Add(AddressXml.Attribute("text").Value);
                 }
             }
 
