@@ -1099,8 +1099,6 @@ namespace GenericNet.Model.XML
 
         public ObservableCollection<TreeViewItemNode> Import_XML_tree(string fileName, ObservableCollection<TreeViewItemNode> Tree_ref)
         {
-            TreeViewItemNode tn = new TreeViewItemNode();
-
             List<TreeViewItemNode> items = BuildTreeFromXml(XDocument.Load(fileName));
             Tree_ref.Clear();
             foreach (TreeViewItemNode item in items)
@@ -1116,10 +1114,9 @@ namespace GenericNet.Model.XML
 
         List<TreeViewItemNode> BuildTreeFromXml(System.Xml.Linq.XDocument doc)
         {
-            XML_library MV_tmp = new XML_library();
             List<TreeViewItemNode> ls_items = new List<TreeViewItemNode> { };
             TreeViewItemNode t = new TreeViewItemNode();
-            TreeViewItemNode t1 = BuildNodes(t, doc.Root, ls_items);
+            BuildNodes(t, doc.Root, ls_items);
 
             return ls_items;
 
