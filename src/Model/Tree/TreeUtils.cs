@@ -60,13 +60,13 @@ namespace GenericNet.Model.Tree
                 for (int i = 0; i < tn1.Children.Count; i++)
                 {
                     if (!tn1.Children[i].Name.Split('_')[0].Contains("Dummy"))
-                        lst_node1.Add(tn1.Children[i].Name.Split('_')[0].ToString());
+                        lst_node1.Add(tn1.Children[i].Name.Split('_')[0]);
                 }
 
                 for (int i = 0; i < tn2.Children.Count; i++)
                 {
                     if (!tn2.Children[i].Name.Split('_')[0].Contains("Dummy"))
-                        lst_node2.Add(tn2.Children[i].Name.Split('_')[0].ToString());
+                        lst_node2.Add(tn2.Children[i].Name.Split('_')[0]);
                 }
 
                 if (lst_node1.Count() != lst_node2.Count()) { return false; }
@@ -130,13 +130,13 @@ namespace GenericNet.Model.Tree
                 for (int i = 0; i < tn1.Children.Count; i++)
                 {
                     if (!tn1.Children[i].Name.Split('_')[0].Contains("Dummy"))
-                        lst_node1.Add(tn1.Children[i].Name.Split('_')[0].ToString());
+                        lst_node1.Add(tn1.Children[i].Name.Split('_')[0]);
                 }
 
                 for (int i = 0; i < tn2.Children.Count; i++)
                 {
                     if (!tn2.Children[i].Name.Split('_')[0].Contains("Dummy"))
-                        lst_node2.Add(tn2.Children[i].Name.Split('_')[0].ToString());
+                        lst_node2.Add(tn2.Children[i].Name.Split('_')[0]);
                 }
 
                 if (lst_node1.Count() != lst_node2.Count())
@@ -240,7 +240,7 @@ namespace GenericNet.Model.Tree
 
             try
             {
-                if (_selected_object.ToString().Contains("3200-DC"))              // DI 32
+                if (_selected_object.Contains("3200-DC"))              // DI 32
                 {
                     Array_from_list = DigitalInput.getStatusDI(_selected_object, this, node, sc, net);
 
@@ -259,7 +259,7 @@ namespace GenericNet.Model.Tree
                         statusTableDI.Add(Items);                                   // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("0800-DC"))              // DI 8
+                if (_selected_object.Contains("0800-DC"))              // DI 8
                 {
                     Array_from_list = DigitalInput.getStatusDI(_selected_object, this, node, sc, net);
 
@@ -278,7 +278,7 @@ namespace GenericNet.Model.Tree
                         statusTableDI.Add(Items);                                   // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("0400-DC"))              // DI 4
+                if (_selected_object.Contains("0400-DC"))              // DI 4
                 {
                     Array_from_list = DigitalInput.getStatusDI(_selected_object, this, node, sc, net);
 
@@ -297,7 +297,7 @@ namespace GenericNet.Model.Tree
                         statusTableDI.Add(Items);                                   // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("0008-DL"))               // DO 8C
+                if (_selected_object.Contains("0008-DL"))               // DO 8C
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -324,7 +324,7 @@ namespace GenericNet.Model.Tree
                     }
                 }
 
-                if (_selected_object.ToString().Contains("0004-DL"))               // DO 4C
+                if (_selected_object.Contains("0004-DL"))               // DO 4C
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -351,7 +351,7 @@ namespace GenericNet.Model.Tree
                     }
                 }
 
-                if (_selected_object.ToString().Contains("AVF"))               // DO AVF
+                if (_selected_object.Contains("AVF"))               // DO AVF
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -377,7 +377,7 @@ namespace GenericNet.Model.Tree
                         statusTableDO.Add(Items2);                                   // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("AV3"))               // DO AV3
+                if (_selected_object.Contains("AV3"))               // DO AV3
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -403,7 +403,7 @@ namespace GenericNet.Model.Tree
                         statusTableDO.Add(Items2);                               // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("CXA-25"))              // DO CXA25
+                if (_selected_object.Contains("CXA-25"))              // DO CXA25
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -429,34 +429,7 @@ namespace GenericNet.Model.Tree
                         statusTableDO.Add(Items2);                               // collection which contains the elements d
                     }
                 }
-                if (_selected_object.ToString().Contains("CXA-37"))              // DO CXA37
-                {
-                    /// Extract_port_DO
-                    Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
-
-                    /// Take info output statuses
-                    Array_from_list = get_info_DO.Item1;
-
-                    i = get_info_DO.Item2;
-
-                    for (int j = 0; j < Array_from_list.Length; j++)
-                    {
-                        Items2 = new List<Class_DigitalOutput>();
-                        Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
-                        {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
-                            d.NameButton = "SEND_BUTTON" + j;
-                        };
-                        if (!Array_from_list[j])
-                            d.PictureID = 1;                                       // bit = 0 ---> red light
-                        else d.PictureID = 0;                                      // bit = 1 ---> green light
-                        Items2.Add(d);
-
-                        statusTableDO.Add(Items2);                               // collection which contains the elements d
-                    }
-                }
-
-                if (_selected_object.ToString().Contains("AVH"))               // DO AVH
+                if (_selected_object.Contains("CXA-37"))              // DO CXA37
                 {
                     /// Extract_port_DO
                     Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
@@ -483,13 +456,40 @@ namespace GenericNet.Model.Tree
                     }
                 }
 
-                if (_selected_object.ToString().Contains("-AL"))                // Analog node (reading and writing)
+                if (_selected_object.Contains("AVH"))               // DO AVH
+                {
+                    /// Extract_port_DO
+                    Tuple<bool[], int> get_info_DO = DigitalOutput.get_info_DO(_selected_object, sc, node, net, this);
+
+                    /// Take info output statuses
+                    Array_from_list = get_info_DO.Item1;
+
+                    i = get_info_DO.Item2;
+
+                    for (int j = 0; j < Array_from_list.Length; j++)
+                    {
+                        Items2 = new List<Class_DigitalOutput>();
+                        Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
+                        {
+                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.NameButton = "SEND_BUTTON" + j;
+                        };
+                        if (!Array_from_list[j])
+                            d.PictureID = 1;                                       // bit = 0 ---> red light
+                        else d.PictureID = 0;                                      // bit = 1 ---> green light
+                        Items2.Add(d);
+
+                        statusTableDO.Add(Items2);                               // collection which contains the elements d
+                    }
+                }
+
+                if (_selected_object.Contains("-AL"))                // Analog node (reading and writing)
                 {
                     string OutputAnalog, InputAnalog;
                     string analogValues = "";
                     string[] firstValues, secondValues;
 
-                    posspix = Convert.ToInt32(_selected_object.ToString().Split('_')[1]);
+                    posspix = Convert.ToInt32(_selected_object.Split('_')[1]);
 
                     int offset_CFG = 13;
                     int lunghezza_CFG = 4;
