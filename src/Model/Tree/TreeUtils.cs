@@ -249,7 +249,7 @@ namespace GenericNet.Model.Tree
                         Items = new List<Class_DigitalInput>();
                         Class_DigitalInput d = new Class_DigitalInput();                // creation of an object "Class_DigitalInput"
                         {
-                            d.Name = string.Format("In {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("In {0}\nBit {1}", j + 1, j);
                         };
                         if (!Array_from_list[j])
                             d.PictureID = 1;                                      // bit = 0 ---> red light
@@ -268,7 +268,7 @@ namespace GenericNet.Model.Tree
                         Items = new List<Class_DigitalInput>();
                         Class_DigitalInput d = new Class_DigitalInput();                // creation of an object "Class_DigitalInput"
                         {
-                            d.Name = string.Format("In {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("In {0}\nBit {1}", j + 1, j);
                         };
                         if (!Array_from_list[j])
                             d.PictureID = 1;                                      // bit = 0 ---> red light
@@ -287,7 +287,7 @@ namespace GenericNet.Model.Tree
                         Items = new List<Class_DigitalInput>();
                         Class_DigitalInput d = new Class_DigitalInput();                // creation of an object "Class_DigitalInput"
                         {
-                            d.Name = string.Format("In {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("In {0}\nBit {1}", j + 1, j);
                         };
                         if (!Array_from_list[j])
                             d.PictureID = 1;                                      // bit = 0 ---> red light
@@ -312,7 +312,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -339,7 +339,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -366,7 +366,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -392,7 +392,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -418,7 +418,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -444,7 +444,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
@@ -471,7 +471,7 @@ namespace GenericNet.Model.Tree
                         Items2 = new List<Class_DigitalOutput>();
                         Class_DigitalOutput d = new Class_DigitalOutput();                // creation of an object "Class_DigitalOutput"
                         {
-                            d.Name = string.Format("Out {0}\nBit {1}", "" + (j + 1).ToString(), "" + j);
+                            d.Name = string.Format("Out {0}\nBit {1}", j + 1, j);
                             d.NameButton = "SEND_BUTTON" + j;
                         };
                         if (!Array_from_list[j])
