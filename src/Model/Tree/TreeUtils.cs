@@ -222,7 +222,6 @@ namespace GenericNet.Model.Tree
                                             serial_communication sc, Class_network net, string header1, string header2, string ch1, string ch2)
         {
             bool[] Array_from_list = new bool[NbitI];
-            string path = Directory.GetCurrentDirectory();
             int nbitInput = 0;
             int nbitOutput = 0;
             int i = 0;
@@ -788,9 +787,7 @@ namespace GenericNet.Model.Tree
                 lst_dummy2.Clear();
                 GetRecursiveDummy(node1, node2);
 
-                bool checkDummy = check_lst_dummy();
-
-                return checkDummy;
+                return check_lst_dummy();
             }
             catch (Exception)
             {
