@@ -22,7 +22,7 @@ namespace GenericNet.Model.Node
             string command1; int answr1; int numBit; int NumByt;
             bool[] tmp = new bool[ct.NbitI];
 
-            Tuple<bool[], string> resQJEY;
+            Tuple<bool[], string> ioList;
             int nodeIdx = 0;
             // Nodo selezionato
 
@@ -55,9 +55,9 @@ namespace GenericNet.Model.Node
                 ct.NbitOI = net.spix[nodeIdx].obitOUT;
 
             }
-            resQJEY = nodo.IolistUpdate(ct, nodo, net, BitSizeL, BitSizeL2);
+            ioList = nodo.IolistUpdate(ct, nodo, net, BitSizeL, BitSizeL2);
 
-            return resQJEY.Item2;
+            return ioList.Item2;
         }
 
         public string getOutputValuesAN(object _selected_object, serial_communication sc, Class_node nodo, Class_network net, TreeUtils ct, int BitSizeL, int BitSizeL2)
@@ -66,8 +66,7 @@ namespace GenericNet.Model.Node
             string val;
             string command1; int answr1; int numBit; int NumByt;
             bool[] tmp = new bool[ct.NbitI];
-            string valresult;
-            Tuple<bool[], string> resQJEY;
+            Tuple<bool[], string> ioList;
             int nodeIdx = 0;
             // Nodo selezionato
 
@@ -100,9 +99,8 @@ namespace GenericNet.Model.Node
                 ct.NbitOI = net.spix[nodeIdx].obitOUT;
 
             }
-            resQJEY = nodo.IolistUpdate(ct,nodo,net, BitSizeL, BitSizeL2);
-            valresult = resQJEY.Item2;
-            return valresult;
+            ioList = nodo.IolistUpdate(ct,nodo,net, BitSizeL, BitSizeL2);
+            return ioList.Item2;
         }
 
     }
