@@ -74,7 +74,7 @@ namespace GenericNet.Model.Node
                     {
                         th = nodo.ByteInput[count>>3];
                         ts = Convert.ToByte(1 << (count & 0x07));
-                        if ((byte)(th & ts) == 0x00)
+                        if ((th & ts) == 0x00)
                             ch[j] = false;
                         else
                             ch[j] = true;
@@ -117,7 +117,7 @@ namespace GenericNet.Model.Node
                 {
                     th = nodo.ByteOutput[count2>>3];
                     ts = Convert.ToByte(1 << (count2 & 0x07));
-                    if ((byte)(th & ts) == 0x00)
+                    if ((th & ts) == 0x00)
                         ch[j] = false;
                     else
                         ch[j] = true;
@@ -168,23 +168,23 @@ namespace GenericNet.Model.Node
                 if (Registers[j][0].IsSelected && Registers[j][0].code_register.ToUpper() != "USB"){
                     /////////////////////////////////////SERIALE
 
-                    string a;
+                    string nodeIndex;
 
                     if (_selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Contains("CPU"))
                     {
-                        a = "0";
+                        nodeIndex = "0";
                     }
                     else
                     {
-                        a = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1].ToString(); 
+                        nodeIndex = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1]; 
                     } 
-                        Tuple<String, String> readValue = serialCommunication.ReadParam(a, Registers[j][0].code_register, check_log);
+                        Tuple<String, String> readValue = serialCommunication.ReadParam(nodeIndex, Registers[j][0].code_register, check_log);
 
                         if (readValue.Item2 == "")
                         { 
                             
                              System.Threading.Thread.Sleep(100);
-                            readValue = serialCommunication.ReadParam(a, Registers[j][0].code_register, check_log); 
+                            readValue = serialCommunication.ReadParam(nodeIndex, Registers[j][0].code_register, check_log); 
                             
                             if (readValue.Item2 == "") 
                             {//se non reagisce la pesa, errore critico interrompo tutto!
@@ -203,7 +203,7 @@ namespace GenericNet.Model.Node
                                 if (Registers[j][0].rule.Split(';')[1] == "")
                                 {
 
-                                    int startAddress = Convert.ToInt32(registersValue[Registers[j][0].rule.Split(';')[0].ToString()]);
+                                    int startAddress = Convert.ToInt32(registersValue[Registers[j][0].rule.Split(';')[0]]);
                                     string temp_RulreReg = "";
 
                                     if (skip)
@@ -227,7 +227,7 @@ namespace GenericNet.Model.Node
 
                                                     registersValue.Add(Registers[j][0].code_register, readValue.Item1);
                                                     j++;
-                                                    readValue = serialCommunication.ReadParam(a, Registers[j][0].code_register, check_log);
+                                                    readValue = serialCommunication.ReadParam(nodeIndex, Registers[j][0].code_register, check_log);
                                                 }
 
                                             }
@@ -272,12 +272,12 @@ namespace GenericNet.Model.Node
 
                         if (!registersValue.ContainsKey("H000F"))
                         {
-                            readValue = serialCommunication.ReadParam(a, "H000F", check_log);
+                            readValue = serialCommunication.ReadParam(nodeIndex, "H000F", check_log);
                             registersValue.Add("H000F", readValue.Item1);
                         }
                         if (!registersValue.ContainsKey("H0010"))
                         {
-                            readValue = serialCommunication.ReadParam(a, "H0010", check_log);
+                            readValue = serialCommunication.ReadParam(nodeIndex, "H0010", check_log);
                             registersValue.Add("H0010", readValue.Item1);
                         }
 
