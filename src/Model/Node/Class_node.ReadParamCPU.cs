@@ -11,13 +11,11 @@ namespace GenericNet.Model.Node
     {
         public ObservableCollection<List<Register>> ReadParamCPU(dynamic Registers, Model.Serial_communication.serial_communication sc, Class_CPU CPU, bool check_log, Dictionary<string, string> dict_readRegs, string Type_node)
         {
-            Dictionary<string, string> dict = new Dictionary<string, string>();
-            dict = sc.ReadParam_CPU(CPU, check_log);
+            Dictionary<string, string> dict = sc.ReadParam_CPU(CPU, check_log);
             Tuple<string, string> tup;
             Configuratore_XC3.Model.Common.Class_utility util = new Configuratore_XC3.Model.Common.Class_utility();
 
-            string Type = "";
-            Type = Configuratore_XC3.Model.Cpu.Type;
+            string Type = Configuratore_XC3.Model.Cpu.Type;
 
             int i = 0;
             for (int n = 0; n < Registers.Count; n++)
@@ -29,7 +27,7 @@ namespace GenericNet.Model.Node
                     {
                         if (Registers[i][0].splitting == "Board_SN_number")
                         {
-                            Registers[i][0].value = dict["Board_SN_number"].ToString();
+                            Registers[i][0].value = dict["Board_SN_number"];
                         }
                         else if (Registers[i][0].description_register == "HW version")
                         {
