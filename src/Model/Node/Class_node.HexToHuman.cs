@@ -98,8 +98,6 @@ namespace GenericNet.Model.Node
                     
                 }
                 List<String> listreg = cu.get_list_keys(Registers, SelectedIndex);
-                int registerSize = 0;
-                registerSize = listreg.Count() + (16 - listreg.Count());
 
                 for (int i = 0; i <= listreg.Count() - 1; i++)
                 {
@@ -244,9 +242,7 @@ namespace GenericNet.Model.Node
                 }
             }
 
-            Tuple<ObservableCollection<List<Register>>, int> tuple2 = Tuple.Create(Registers, SelectedIndex);
-
-            return tuple2;
+            return Tuple.Create(Registers, SelectedIndex);
         }
 
         /// <summary>
