@@ -115,20 +115,15 @@ namespace GenericNet.Model.Node
             DataTree = new TreeViewItemNode();
 
             string currentExcecutablePath = Directory.GetCurrentDirectory();
-            Dictionary<string, string> info = new Dictionary<string, string>();
-            List<String> struct_nodes = new List<string>();
-            Tuple<TreeViewItemNode, Class_node> Tree_return;
 
             XML_library xml_lib = new XML_library();
-            info = xml_lib.readXML(currentExcecutablePath, "serial_param.xml");
+            Dictionary<string, string> info = xml_lib.readXML(currentExcecutablePath, "serial_param.xml");
 
             bool isOpen = sc.OpenPort(info, _selectedSerialType.ToString());
 
             serialResponse = sc.send_cmd("0: Tree");
 
-            Tree_return = check_response(serialResponse,processor,net, nodo);
-
-            return Tree_return;         
+            return check_response(serialResponse,processor,net, nodo);
         }
 
         public Tuple<TreeViewItemNode, Class_node> check_response(string response,Class_CPU processor, Class_network net, Class_node nodo)
@@ -188,7 +183,7 @@ namespace GenericNet.Model.Node
             {
                 index = index_node;
 
-                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2).ToString(), 16);
+                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2), 16);
                 index_node += 2;
                 net.spix[idx].myOwnAddr = Convert.ToInt16(response.Substring(index_node, 4), 16);
                 index_node += 4;
@@ -256,7 +251,7 @@ namespace GenericNet.Model.Node
                     {
                         if ("N" + struct_nodes[i].Split('_')[1] == nodeToCheck)
                         {
-                            id_n = Convert.ToInt32(i);
+                            id_n = i;
                             break;
                         }
                     }
@@ -323,7 +318,7 @@ namespace GenericNet.Model.Node
             List<string> struct_nodes = new List<string>();
             for (int idx = start; idx < net.num_nodes; idx++)
             {               
-                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2).ToString(), 16);
+                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2), 16);
                 index_node += 2;
                 net.spix[idx].myOwnAddr = Convert.ToInt16(response.Substring(index_node, 4), 16);
                 index_node += 4;
@@ -350,8 +345,7 @@ namespace GenericNet.Model.Node
             index_node = index_node + 1;
             if (response.Length - index_node > 4)
             {
-                string resp_cc = response.Substring(index_node, (response.Length - index_node));      
-                return resp_cc;                
+                return response.Substring(index_node, (response.Length - index_node));      
             }            
             else
                 return "";
@@ -462,8 +456,6 @@ namespace GenericNet.Model.Node
 
         public void DecodeCardType(string cpu_type, Class_CPU processor)
         {
-            Class_CPU tmp_class = new Class_CPU();
-
             EN_CPU_COMM_BUS element;
 
             switch (cpu_type.Substring(0, 4))
@@ -670,7 +662,7 @@ namespace GenericNet.Model.Node
             {
                 index = index_node;
 
-                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2).ToString(), 16);
+                net.spix[idx].ID = (EN_SPIX_ID_DEVICE)Convert.ToInt32(response.Substring(index_node, 2), 16);
                 index_node += 2;
                 net.spix[idx].myOwnAddr = Convert.ToInt16(response.Substring(index_node, 4), 16);
                 index_node += 4;
