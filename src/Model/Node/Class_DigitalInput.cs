@@ -45,7 +45,7 @@ namespace GenericNet.Model.Node
             int nterm = 0;  
             bool[] retvector = new bool[Convert.ToInt32(nodo.LenghtDigitalStatus)]; 
 
-            String[] n1 = _selected_object.ToString().Split('_')[1].Split(' ');  
+            String[] n1 = _selected_object.Split('_')[1].Split(' ');  
             nterm = Convert.ToInt32(n1[0]);  
 
             dataString = "8 : IOReadInp";  

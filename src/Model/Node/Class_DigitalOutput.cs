@@ -105,10 +105,10 @@ namespace GenericNet.Model.Node
                 //!!!!!!!!!!!!!NB: l'indice deve riferirsi al ritorno degli ingressi  
                 for (int i = 0; i < ret_vect_status_nodes.Count(); i++)  
                 {  
-                    ret_vect_status_nodes[Convert.ToInt32(i)] = true;  
+                    ret_vect_status_nodes[i] = true;  
                     nbitOut = 1;  
 
-                    strTerminalNode = sc.Str4Hex(Convert.ToInt32(index_sel + Convert.ToInt32(i)));  
+                    strTerminalNode = sc.Str4Hex(index_sel + i);  
                     strBitOutput = sc.Str4Hex(nbitOut);  
                     strBitOutputValue = sc.Str4Hex(1);  
                     dataString = "A " + strTerminalNode + " " + strBitOutput + " " + strBitOutputValue + " : IOWriteOut";  
@@ -120,10 +120,10 @@ namespace GenericNet.Model.Node
             {  
                 for (int i = 0; i < ret_vect_status_nodes.Count(); i++)  
                 {  
-                    ret_vect_status_nodes[Convert.ToInt32(i)] = false;  
+                    ret_vect_status_nodes[i] = false;  
                     nbitOut = 0;  
 
-                    strTerminalNode = sc.Str4Hex(Convert.ToInt32(index_sel + Convert.ToInt32(i)));  
+                    strTerminalNode = sc.Str4Hex(index_sel + i);  
                     strBitOutput = sc.Str4Hex(nbitOut);  
                     strBitOutputValue = sc.Str4Hex(1);  
                     dataString = "A " + strTerminalNode + " " + strBitOutput + " " + strBitOutputValue + " : IOWriteOut";  
@@ -144,7 +144,7 @@ namespace GenericNet.Model.Node
       
                 ret_vect_status_nodes[Convert.ToInt32(index)] = Convert.ToBoolean(nbitOut); //lastato invertito  
 
-                strTerminalNode = sc.Str4Hex(Convert.ToInt32(index_sel + Convert.ToInt32(index)));  
+                strTerminalNode = sc.Str4Hex(index_sel + Convert.ToInt32(index));  
                 strBitOutput = sc.Str4Hex(nbitOut);  
                 strBitOutputValue = sc.Str4Hex(1);  
                 dataString = "A " + strTerminalNode + " " + strBitOutput + " " + strBitOutputValue + " : IOWriteOut";  
