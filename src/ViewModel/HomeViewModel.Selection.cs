@@ -17,7 +17,7 @@ namespace GenericNet.ViewModel
             type_module = 0;
             ButtonVisibilityHandlePassword = false;
 
-            var nameSpinnerCollection1 = new Configuratore_XC3.Model.Common.Class_utility();
+            var utility = new Configuratore_XC3.Model.Common.Class_utility();
 
             Cursor = Cursors.Wait;
             clearStatus = false;
@@ -48,12 +48,12 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityDO = false;
                     ButtonVisibilityAN = false;
 
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
 
                     readRegister();
 
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0006"]);
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0004"]);
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0006"]);
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0004"]);
                 }
                 if (nodeSelected.Contains("0800-DC"))
                 {
@@ -66,10 +66,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = true;
                     ButtonVisibilityDO = false;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0006"]);
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0004"]);
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0006"]);
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0004"]);
                 }
                 if (nodeSelected.Contains("0400-DC"))
                 {
@@ -82,10 +82,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = true;
                     ButtonVisibilityDO = false;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0006"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0004"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0006"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0004"]); 
                 }
                 if (nodeSelected.Contains("0032-DL"))
                 {
@@ -98,10 +98,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("0008-DL"))
                 {
@@ -114,10 +114,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]);
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]);
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("0004-DL"))
                 {
@@ -130,10 +130,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
 
                 if (nodeSelected.Contains("AVH"))
@@ -147,10 +147,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("AVF"))
                 {
@@ -163,10 +163,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("AV3"))
                 {
@@ -179,10 +179,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("CXA-25"))
                 {
@@ -195,10 +195,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
                 if (nodeSelected.Contains("CXA-37"))
                 {
@@ -211,10 +211,10 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = true;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     readRegister();
-                    nodo.FirstDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0007"]); 
-                    nodo.LenghtDigitalStatus = nameSpinnerCollection1.getDecimalsFromHex(registersValue["H0005"]); 
+                    nodo.FirstDigitalStatus = utility.getDecimalsFromHex(registersValue["H0007"]); 
+                    nodo.LenghtDigitalStatus = utility.getDecimalsFromHex(registersValue["H0005"]); 
                 }
 
                 if (nodeSelected.Contains("-AL"))
@@ -223,7 +223,7 @@ namespace GenericNet.ViewModel
                     if (!modifiedAnalogicBoard)
                     {
                         nodeSelected =
-                            nameSpinnerCollection1.check_analog_configuration(serialCommunication, EnableLog,
+                            utility.check_analog_configuration(serialCommunication, EnableLog,
                                 nodeSelected.Split('_')[1]);
                     }
 
@@ -237,7 +237,7 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityAN = true;
                     ButtonVisibilityDO = false;
 
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
 
                     readRegister();
                     nodeSelected = node;
@@ -254,7 +254,7 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = false;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
 
                     readRegister();
                 }                
@@ -269,7 +269,7 @@ namespace GenericNet.ViewModel
                     ButtonVisibilityRefresh = false;
                     ButtonVisibilityDO = false;
                     ButtonVisibilityAN = false;
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
 
                     readRegister();
                 }
@@ -308,7 +308,7 @@ namespace GenericNet.ViewModel
 
                     Registers = libro.Add_parameters(Registers, "CPU", nodeSelected, currentLevelUser, 0);
                     type_module = 4;
-                    DisplayedImagePath = nameSpinnerCollection1.GetImage(nodeSelected);
+                    DisplayedImagePath = utility.GetImage(nodeSelected);
                     Type_node = "Node: " + nodeSelected;
                     NodeNameLabel = TreeNodes[0].Name;
                     nodeSelected = NodeNameLabel;
@@ -325,7 +325,7 @@ namespace GenericNet.ViewModel
                         ButtonVisibilityHandlePassword = false;
                     }
 
-                    Registers = nameSpinnerCollection1.SelectAllRegister(Registers);
+                    Registers = utility.SelectAllRegister(Registers);
                     dict_param_CPU = serialCommunication.ReadParam_CPU(CPU, EnableLog);
                     _DataCPU.Clear();
                     _DataCPU.Add(dict_param_CPU);
@@ -357,7 +357,7 @@ namespace GenericNet.ViewModel
         /// </summary>
         public void refresh_IO()
         {
-            var nameSpinnerCollection1 = new Configuratore_XC3.Model.Common.Class_utility();
+            var utility = new Configuratore_XC3.Model.Common.Class_utility();
             var statusGrid = new AnalogValues();
             try
             {
@@ -424,7 +424,7 @@ namespace GenericNet.ViewModel
                     var val1 = new List<string>();
                     Tuple<string, string> val2 = null;
 
-                    val2 = nameSpinnerCollection1.getMeasureConvertedAN(Channel0Analog, Channel1Analog, val1, Registers, StatusTableAnalog, headerAN1, headerAN2, statusGrid, valoreCH1, valoreCH2);
+                    val2 = utility.getMeasureConvertedAN(Channel0Analog, Channel1Analog, val1, Registers, StatusTableAnalog, headerAN1, headerAN2, statusGrid, valoreCH1, valoreCH2);
                     
                     statusGridAN.tipo = "AN";
                     StatusGrid.Add(new List<ClassStatusGrid>
