@@ -52,7 +52,7 @@ namespace GenericNet.ViewModel
                 var Cx3Dict = utility.searchRegisters(LadderCX3, Registers);
 
                 ///analog output 12 bit 
-                if (Registers[Cx3Dict["H000D"]+4][0].value.ToString().Contains("12"))
+                if (Registers[Cx3Dict["H000D"]+4][0].value.Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
                     outputAnalog = Convert.ToInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
@@ -71,7 +71,7 @@ namespace GenericNet.ViewModel
                 }
 
                 /// analog output 8 bit
-                if (Registers[Cx3Dict["H000D"] + 4][0].value.ToString().Contains("8"))
+                if (Registers[Cx3Dict["H000D"] + 4][0].value.Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
                     outputAnalog = Convert.ToInt32(Convert.ToDouble(analogValuetoSend) * 255 / 10); // conversion 0-10V in 8bit value!
@@ -97,7 +97,7 @@ namespace GenericNet.ViewModel
                 var Cx3Dict = utility.searchRegisters(LadderCX3, Registers);
 
                 ///analog output 12 bit 
-                if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("12"))
+                if (Registers[Cx3Dict["H000E"] + 4][0].value.Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
                     outputAnalog = Convert.ToInt32((Convert.ToDouble(analogValuetoSend) * 4095 / 10) *16); // conversion 0-10V in 12bit value!
@@ -115,7 +115,7 @@ namespace GenericNet.ViewModel
                 }
                 
                 /// analog output 8 bit
-                if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("8"))
+                if (Registers[Cx3Dict["H000E"] + 4][0].value.Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
                     outputAnalog = Convert.ToInt32(Convert.ToDouble(analogValuetoSend) * 255/ 10); // conversion 0-10V in 8bit value!
@@ -142,7 +142,7 @@ namespace GenericNet.ViewModel
                 var Cx3Dict = utility.searchRegisters(LadderCX3, Registers);
 
                 ///analog output 12 bit 
-                if (Registers[Cx3Dict["H000D"] + 4][0].value.ToString().Contains("12"))
+                if (Registers[Cx3Dict["H000D"] + 4][0].value.Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
                     // conversion 4-20mA in 12bit value!
@@ -162,7 +162,7 @@ namespace GenericNet.ViewModel
 
 
                 /// analog output 8 bit
-                if (Registers[Cx3Dict["H000D"] + 4][0].value.ToString().Contains("8"))
+                if (Registers[Cx3Dict["H000D"] + 4][0].value.Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header1;
                     outputAnalog =Convert.ToInt32((Convert.ToDouble(analogValuetoSend) - 4) * 255 / 16); // conversion 4-20mA in 8bit value!
@@ -187,7 +187,7 @@ namespace GenericNet.ViewModel
                 var Cx3Dict = utility.searchRegisters(LadderCX3, Registers);
 
                 ///analog output 12 bit 
-                if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("12"))
+                if (Registers[Cx3Dict["H000E"] + 4][0].value.Contains("12"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
                     // conversion 4-20mA in 12bit value!
@@ -207,7 +207,7 @@ namespace GenericNet.ViewModel
 
 
                 /// analog output 8 bit
-                if (Registers[Cx3Dict["H000E"] + 4][0].value.ToString().Contains("8"))
+                if (Registers[Cx3Dict["H000E"] + 4][0].value.Contains("8"))
                 {
                     analogValuetoSend = this.StatusGrid[0][0].dictAn[0].header2;
                     outputAnalog = Convert.ToInt32((Convert.ToDouble(analogValuetoSend) - 4) * 255 / 16); // conversion 4-20mA in 8bit value!
@@ -236,17 +236,17 @@ namespace GenericNet.ViewModel
         public int getBitSizeOffset()
         {
             int offset = 0;
-            int i = Convert.ToInt32(this.nodeSelected.ToString().Split('_')[1]);
+            int i = Convert.ToInt32(this.nodeSelected.Split('_')[1]);
             /// first Analog input register Analog resolution (8-12-16 bit)
             if (this.networkSpix.spix[i].ADC0_CFG != 0 )
             { 
-                if ((this.networkSpix.spix[i].ADC0_CFG & (UInt16)0x8000) == 0x8000)
+                if ((this.networkSpix.spix[i].ADC0_CFG & 0x8000) == 0x8000)
                 {
-                    if ((this.networkSpix.spix[i].ADC0_CFG & (UInt16)0x4000) == 0x4000)
+                    if ((this.networkSpix.spix[i].ADC0_CFG & 0x4000) == 0x4000)
                     {
                         offset = 16;
                     }
-                    else if ((this.networkSpix.spix[i].ADC0_CFG & (UInt16)0x2000) == 0x2000)
+                    else if ((this.networkSpix.spix[i].ADC0_CFG & 0x2000) == 0x2000)
                     {
                         offset = 12;
                     }
@@ -258,13 +258,13 @@ namespace GenericNet.ViewModel
             /// second Analog input register Analog resolution (8-12-16 bit)
             if (this.networkSpix.spix[i].DAC0_CFG != 0 )
             {
-                if ((this.networkSpix.spix[i].DAC0_CFG & (UInt16)0x8000) == 0x8000) 
+                if ((this.networkSpix.spix[i].DAC0_CFG & 0x8000) == 0x8000) 
                 {
-                    if ((this.networkSpix.spix[i].DAC0_CFG & (UInt16)0x4000) == 0x4000)
+                    if ((this.networkSpix.spix[i].DAC0_CFG & 0x4000) == 0x4000)
                     {
                         offset = 16;
                     }
-                    else if((this.networkSpix.spix[i].DAC0_CFG & (UInt16)0x2000) == 0x2000)
+                    else if((this.networkSpix.spix[i].DAC0_CFG & 0x2000) == 0x2000)
                     {
                         offset = 12;
                     }

@@ -170,7 +170,7 @@ namespace GenericNet.ViewModel
 					bool check;
 					int registerPosition = 0;
 					if (Registers[currentRegister][0].range.Split(';')[0].Contains("ON"))
-						check = util.check_limits(Convert.ToInt32(Registers[currentRegister][0].value), Convert.ToDouble(0), Convert.ToDouble(1));
+						check = util.check_limits(Convert.ToInt32(Registers[currentRegister][0].value), 0, 1);
 					else
 					{
 						bool check1 = util.isNumber(Registers[currentRegister][0].value);
@@ -432,7 +432,7 @@ namespace GenericNet.ViewModel
 			string configAn = "";             // Save the nodes configuration in binary
 			string writeAn = "";              // Value written in the register
 
-			if (Registers[startIndex + 3][0].value.ToString().Contains("0-10")) // Il -> Vdem
+			if (Registers[startIndex + 3][0].value.Contains("0-10")) // Il -> Vdem
 				configAn = "0";
 			else
 				configAn = "1";
@@ -444,10 +444,10 @@ namespace GenericNet.ViewModel
 				switch (Registers[startIndex + 4][0].value)
 				{
 					case "8 bit":
-						binaryAn.Add(Registers[currentRegister][0].code_register.ToString(), "100" + configAn + "0000" + writeAn);
+						binaryAn.Add(Registers[currentRegister][0].code_register, "100" + configAn + "0000" + writeAn);
 						break;
 					case "12 bit":
-						binaryAn.Add(Registers[currentRegister][0].code_register.ToString(), "111" + configAn + "0000" + writeAn);
+						binaryAn.Add(Registers[currentRegister][0].code_register, "111" + configAn + "0000" + writeAn);
 						break;
 					default:
 						break;
@@ -534,7 +534,7 @@ namespace GenericNet.ViewModel
 										Registers[cnt][0].GetItemSel = "1";
 										Registers[cnt][0].unit = "Mbit/s";
 									}
-									if (type.ToUpper().ToUpper().Contains("DEVICENET"))
+									if (type.ToUpper().Contains("DEVICENET"))
 									{
 										Registers[cnt][0].GetItemSel = "500";
 										Registers[cnt][0].unit = "kbit/s";

@@ -65,7 +65,7 @@ namespace GenericNet.ViewModel
                         }
                         else
                         {
-                            nodo_sel = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1].ToString();
+                            nodo_sel = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1];
                         }
                     }
                     catch (Exception)
@@ -433,7 +433,7 @@ namespace GenericNet.ViewModel
                             {
                                 try
                                 {
-                                    nodo_sel = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1].ToString();
+                                    nodo_sel = _selected_object.GetType().GetProperty("Name").GetValue(_selected_object).ToString().Split('_')[1];
                                 }
                                 catch (Exception)
                                 {
@@ -632,7 +632,7 @@ namespace GenericNet.ViewModel
                     if (Registers[currentRegister][0].range.Split(';')[0].Contains("ON"))
                     {
 
-                        string tmp = Convert.ToInt32(Registers[currentRegister][0].value.ToString() as string, 2).ToString();
+                        string tmp = Convert.ToInt32(Registers[currentRegister][0].value, 2).ToString();
                         ret = true;
                         Registers[currentRegister][0].value = tmp;
 
