@@ -360,9 +360,8 @@ namespace GenericNet.ViewModel
 							else
 								checkBoxString += "0";
 						}
-						var checkString = checkBoxString;
 						check = true;
-						write = checkString;
+						write = checkBoxString;
 					}
 					else if (Registers[currentRegister][0].convert == "YES")
 					{

@@ -254,7 +254,7 @@ namespace GenericNet.ViewModel
         public void writeRegister()
 
         {
-            int amj = 0;
+            int regToConcatenate = 0;
             int i = 0;
             Tuple<int, int> tupla;
             string nodo_sel = "";
@@ -443,7 +443,7 @@ namespace GenericNet.ViewModel
                              
 
                                 tupla = utility.conta_rec(z, Registers);
-                                amj = tupla.Item1;
+                                regToConcatenate = tupla.Item1;
                                 i = tupla.Item2;
 
                                 if (Registers[z][0].code_register == "H0015")
@@ -451,8 +451,7 @@ namespace GenericNet.ViewModel
 
                                 if (nodo_sel == "0" && Registers[z][0].code_register.Contains("USB"))
                                 {
-                                    var res5 = WriteParamCPU(z);
-                                    if (res5 == 1)
+                                    if (WriteParamCPU(z) == 1)
                                     {
                                         break;
                                     }
@@ -502,7 +501,7 @@ namespace GenericNet.ViewModel
                                                         {
                                                             foreach (KeyValuePair<string, string> reg2 in concatenatedValue)
                                                             {
-                                                                var res10 = serialCommunication.WriteParam(nodo_sel, reg2.Key, Convert.ToInt32(reg2.Value, 2).ToString(), EnableLog);
+                                                                serialCommunication.WriteParam(nodo_sel, reg2.Key, Convert.ToInt32(reg2.Value, 2).ToString(), EnableLog);
                                                             }
                                                         }
                                                         registersList.Remove(reg.Key);
@@ -614,12 +613,12 @@ namespace GenericNet.ViewModel
                         duty_cycle_Value = "0000000000000" + duty_cycle_Value;
                     else
                         duty_cycle_Value = "0000000000000" + duty_cycle_Value;
-                    var res8 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Convert.ToInt32(duty_cycle_Value, 2).ToString(), EnableLog);
+                    serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Convert.ToInt32(duty_cycle_Value, 2).ToString(), EnableLog);
 
                 }
                 else
                 {
-                    var res9 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
+                    serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
 
                 }
             }
@@ -632,9 +631,8 @@ namespace GenericNet.ViewModel
                     if (Registers[currentRegister][0].range.Split(';')[0].Contains("ON"))
                     {
 
-                        string tmp = Convert.ToInt32(Registers[currentRegister][0].value, 2).ToString();
                         ret = true;
-                        Registers[currentRegister][0].value = tmp;
+                        Registers[currentRegister][0].value = Convert.ToInt32(Registers[currentRegister][0].value, 2).ToString();
 
                     }
                     else
@@ -671,7 +669,7 @@ namespace GenericNet.ViewModel
                             Int32.Parse(Registers[currentRegister][0].value, System.Globalization.NumberStyles.HexNumber).ToString();
                         }
 
-                        var res6 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
+                        serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
                     }
                     else
                     {
@@ -697,9 +695,8 @@ namespace GenericNet.ViewModel
                                 valueTmp = "0" + valueTmp;
                         }
 
-                        string finalResult = valueTmp;
                         ret = true;
-                        Registers[currentRegister][0].value = finalResult;
+                        Registers[currentRegister][0].value = valueTmp;
                     }
                     else
                     {
@@ -716,12 +713,12 @@ namespace GenericNet.ViewModel
                             double tmp_d = Math.Round((Convert.ToDouble(Registers[currentRegister][0].value) * 3300.0 / 36300.0) * 1240.909090909091, 2);
                             Registers[currentRegister][0].value = Math.Round(tmp_d, 0).ToString();
                             Int32.Parse(Registers[currentRegister][0].value, System.Globalization.NumberStyles.HexNumber).ToString();
-                            var res7 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
+                            serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, Registers[currentRegister][0].value, EnableLog);
                         }
                         else
                         {
                             int tmp_d = Convert.ToInt32(Registers[currentRegister][0].value, 2);
-                            var res9 = serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, tmp_d.ToString(), EnableLog);
+                            serialCommunication.WriteParam(nodo_sel, Registers[currentRegister][0].code_register, tmp_d.ToString(), EnableLog);
                         }
                     }
                 }
