@@ -596,7 +596,7 @@ namespace Configuratore_XC3.ViewModel
                 if (lst[i] != null)
                 {
                     tmp.Clear();
-                    tmp = dummyUtils.AddItem(lst[i].Split(';')[0].ToString(), lst[i].Split(';')[1].ToString(), lst[i].Split(';')[2].ToString(), lst[i].Split(';')[3].ToString(), tmp);
+                    tmp = dummyUtils.AddItem(lst[i].Split(';')[0], lst[i].Split(';')[1], lst[i].Split(';')[2], lst[i].Split(';')[3], tmp);
                     DummyNode a = new DummyNode();
                     a.Addr = tmp[0];
                     a.AddrHoleContent = tmp[1];

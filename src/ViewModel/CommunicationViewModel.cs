@@ -622,21 +622,21 @@ namespace Configuratore_XC3.ViewModel
                     IPG4 = CpuParameters["IpGateway"].Split('.')[3];
 
                     SWdip = CpuParameters["SWdip"];
-                    SWrot1 = CpuParameters["SWrot1"].ToString();
-                    SWrot10 = CpuParameters["SWrot10"].ToString();
-                    ExtName = CpuParameters["ExtName"].ToString().Trim();
-                    SerialNumber = CpuParameters["Board_SN_number"].ToString();
+                    SWrot1 = CpuParameters["SWrot1"];
+                    SWrot10 = CpuParameters["SWrot10"];
+                    ExtName = CpuParameters["ExtName"].Trim();
+                    SerialNumber = CpuParameters["Board_SN_number"];
                     if (VisibilityIPFields)
                     {
-                        MAC = CpuParameters["Board_MacAddress"].ToString();
+                        MAC = CpuParameters["Board_MacAddress"];
                     }
                     else
                     {
                         MAC = "No MAC address";
                     }
 
-                    NBytesOutput = CpuParameters["ProcImg_NOut"].ToString();
-                    NBytesInput = CpuParameters["ProcImg_NInp"].ToString();                  
+                    NBytesOutput = CpuParameters["ProcImg_NOut"];
+                    NBytesInput = CpuParameters["ProcImg_NInp"];                  
                     logger.Debug("CPU data loaded");
                     FeedbackText = "CPU data loaded";
                 }
