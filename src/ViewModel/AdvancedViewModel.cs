@@ -437,7 +437,6 @@ namespace Configuratore_XC3.ViewModel
 
         public void LoadDummy()
         {
-            Dictionary<string, string> xmlData = new Dictionary<string, string>();
             Class_network network = new Class_network(); //network contiene la serial di comunicazione
             LoadPopupIsOpen = false;
             serialCommunication.Add_dummy(TableDummy, EnableLog);

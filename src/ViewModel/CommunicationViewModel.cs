@@ -92,7 +92,6 @@ namespace Configuratore_XC3.ViewModel
         public CommunicationViewModel(ObservableCollection<Dictionary<string, string>> dict, Class_network netG,
             UserManagement user_obj, serial_communication sc, string userStr, MainViewModel mvm)
         {
-            _DataCPU = new ObservableCollection<Dictionary<string, string>>();
             _DataCPU = dict;
             net = netG;
             user_obj_local = user_obj;

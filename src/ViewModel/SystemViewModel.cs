@@ -700,7 +700,6 @@ namespace Configuratore_XC3.ViewModel
                     binAlarmsnodes += cutility.getBinaryFromSingleHex(c);
 
                 }
-                hex = "";
                 if (binAlarmsnodes.Length > 6)      // no status read: ask again
                     FormatStatus = binAlarmsnodes[6];
             }
@@ -746,77 +745,76 @@ namespace Configuratore_XC3.ViewModel
             string[] result_str = Regex.Split(result, "(0|1)").Where(p => !string.IsNullOrEmpty(p)).Reverse().ToArray();
 
             DeviceAlarms = new Dictionary<string, string>();
-            string key;
 
             if (result_str[0] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes alive", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes alive", alarmItem.PictureString);
             }
             else
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes alive", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes alive", alarmItem.PictureString);
             }
 
             if (result_str[1] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes communication problems", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes communication problems", alarmItem.PictureString);
             }
             else
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes communication problems", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes communication problems", alarmItem.PictureString);
             }
 
             if (result_str[2] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes HW errors", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes HW errors", alarmItem.PictureString);
             }
             else
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes HW errors", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes HW errors", alarmItem.PictureString);
             }
 
             if (result_str[3] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "CPU power", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "CPU power", alarmItem.PictureString);
             }
             else
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "CPU power", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "CPU power", alarmItem.PictureString);
             }
 
             if (result_str[4] == "1" && result_str[5] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "PLC Communication (Activated)", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "PLC Communication (Activated)", alarmItem.PictureString);
             }
             else if (result_str[4] == "0" && result_str[5] == "0")
             {
                 alarmItem.PictureID = 3;
-                DeviceAlarms.Add(key = alarmItem.Name = "PLC Communication (Activated but not present)", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "PLC Communication (Activated but not present)", alarmItem.PictureString);
             }
             else if (result_str[5] == "1")
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "PLC Communication (Not Activated)", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "PLC Communication (Not Activated)", alarmItem.PictureString);
             }
 
             if (result_str[6] == "1")
             {
                 alarmItem.PictureID = 0;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes communication enabled", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes communication enabled", alarmItem.PictureString);
             }
             else
             {
                 alarmItem.PictureID = 1;
-                DeviceAlarms.Add(key = alarmItem.Name = "Nodes communication enabled", alarmItem.PictureString);
+                DeviceAlarms.Add(alarmItem.Name = "Nodes communication enabled", alarmItem.PictureString);
             }
 
 
