@@ -559,17 +559,17 @@ namespace Configuratore_XC3.ViewModel
         public void AutoSpix()
         {
 
-            bool sAlarms;
+            bool afterRefresh;
             try
             {
-                GenericNet.Model.Tree.TreeUtils TreeNets = new GenericNet.Model.Tree.TreeUtils();
+                GenericNet.Model.Tree.TreeUtils treeUtils = new GenericNet.Model.Tree.TreeUtils();
 
-                sAlarms = false;
-                TreeNets.AutoNumSpix(serialCommunication, spixType, "", EnableLog, sAlarms); // clear
+                afterRefresh = false;
+                treeUtils.AutoNumSpix(serialCommunication, spixType, "", EnableLog, afterRefresh); // clear
 
-                sAlarms = true;
-                while (!TreeNets.WaitForCpuOKStatus(serialCommunication, EnableLog)) System.Threading.Thread.Sleep(1000);
-                TreeNets.AutoNumSpix(serialCommunication, spixType, "", EnableLog, sAlarms);
+                afterRefresh = true;
+                while (!treeUtils.WaitForCpuOKStatus(serialCommunication, EnableLog)) System.Threading.Thread.Sleep(1000);
+                treeUtils.AutoNumSpix(serialCommunication, spixType, "", EnableLog, afterRefresh);
                 logger.Debug("Autoenumeration");
                 MessageBox.Show("AutoEnumeration of the Spix succesfully done");
 
