@@ -470,8 +470,8 @@ namespace Configuratore_XC3.ViewModel
         /// </summary>
         public void AutoNum()
         {
-            bool sCmd = serialCommunication.req_AutoEnumeration(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.req_AutoEnumeration(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Enumeration operation succesfully done");
                 logger.Debug("Autonumeration operation succesfully done");
@@ -484,8 +484,8 @@ namespace Configuratore_XC3.ViewModel
         /// </summary>
         public void AutoNumClear()
         {
-            bool sCmd = serialCommunication.AutoEnumeration_clear(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.AutoEnumeration_clear(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Cleaning enumeration operation succesfully done");
                 logger.Debug("Clear: autonum clean done");
@@ -502,8 +502,8 @@ namespace Configuratore_XC3.ViewModel
         /// </summary>
         public void AutoNumStore()
         {
-            bool sCmd = serialCommunication.store_autoenumeration(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.store_autoenumeration(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Auto enumeration store operation succesfully done");
                 logger.Debug("Store: autonum store done");
@@ -520,8 +520,8 @@ namespace Configuratore_XC3.ViewModel
         public void AutoNumRestore()
         {
 
-            bool sCmd = serialCommunication.Restore_configuration_node(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.Restore_configuration_node(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Auto enumeration restore operation succesfully done");
                 logger.Debug("Restore: autonum restore done");
@@ -537,8 +537,8 @@ namespace Configuratore_XC3.ViewModel
         /// </summary>
         public void RegFactory()
         {
-            bool sCmd = serialCommunication.RegsRestore(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.RegsRestore(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Restoring of factory registers succesfully done");
                 logger.Debug("Reg factory restore done");
@@ -596,8 +596,8 @@ namespace Configuratore_XC3.ViewModel
 
         public void StoreCX3()
         {
-            bool sCmd = serialCommunication.EEPROM_save(EnableLog);
-            if (sCmd == false)
+            bool done = serialCommunication.EEPROM_save(EnableLog);
+            if (done == false)
             {
                 MessageBox.Show("Error in the configuration storing operation");
                 return;
@@ -624,8 +624,8 @@ namespace Configuratore_XC3.ViewModel
 
         public void SendCX3()
         {
-            bool sCmd = serialCommunication.EEPROM_send(CxConfig, EnableLog);
-            if (sCmd == false)
+            bool done = serialCommunication.EEPROM_send(CxConfig, EnableLog);
+            if (done == false)
             {
                 MessageBox.Show("Error in the sending configuration operation");
                 return;
@@ -637,8 +637,8 @@ namespace Configuratore_XC3.ViewModel
 
         public void FactoryRestoreCX3()
         {
-            bool sCmd = serialCommunication.EEPROM_FactoryRestore(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.EEPROM_FactoryRestore(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Factory restore operation succesfully done");
             }
@@ -650,8 +650,8 @@ namespace Configuratore_XC3.ViewModel
 
         public void RebootCX3()
         {
-            bool sCmd = serialCommunication.reboot_CPU(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.reboot_CPU(EnableLog);
+            if (done == true)
             {
                 MessageBox.Show("Reboot operation succesfully done");
             }
@@ -663,8 +663,8 @@ namespace Configuratore_XC3.ViewModel
 
         public void FormatCX3()
         {
-            bool sCmd = serialCommunication.EEPROM_Format(EnableLog);
-            if (sCmd == true)
+            bool done = serialCommunication.EEPROM_Format(EnableLog);
+            if (done == true)
             {
                 FormatPopupIsOpen = true;
                 logger.Debug("Formatting CPU...will start checking status after 90 seconds");
