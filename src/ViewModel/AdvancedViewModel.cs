@@ -169,9 +169,9 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                Tuple<bool, bool> a;
-                a = user_obj_local.check_lvl(_ButtonVisibilityLevel2, _ButtonVisibilityLevel3, user_obj_local.userLevel);
-                _ButtonVisibilityLevel2 = a.Item1;
+                Tuple<bool, bool> lvl_visibility;
+                lvl_visibility = user_obj_local.check_lvl(_ButtonVisibilityLevel2, _ButtonVisibilityLevel3, user_obj_local.userLevel);
+                _ButtonVisibilityLevel2 = lvl_visibility.Item1;
                 return _ButtonVisibilityLevel2;
 
             }
@@ -186,9 +186,9 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                Tuple<bool, bool> a;
-                a = user_obj_local.check_lvl(_ButtonVisibilityLevel2, _ButtonVisibilityLevel3, user_obj_local.userLevel);
-                _ButtonVisibilityLevel3 = a.Item2;
+                Tuple<bool, bool> lvl_visibility;
+                lvl_visibility = user_obj_local.check_lvl(_ButtonVisibilityLevel2, _ButtonVisibilityLevel3, user_obj_local.userLevel);
+                _ButtonVisibilityLevel3 = lvl_visibility.Item2;
                 return _ButtonVisibilityLevel3;
             }
             set

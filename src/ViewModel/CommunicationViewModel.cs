@@ -426,8 +426,8 @@ namespace Configuratore_XC3.ViewModel
         {
             get
             {
-                Tuple<bool, bool> tmp = user_obj_local.check_lvl(_ButtonVisibilitySave, _ButtonVisibilitySave, user_obj_local.userLevel);
-                _ButtonVisibilitySave = tmp.Item1;
+                Tuple<bool, bool> lvl = user_obj_local.check_lvl(_ButtonVisibilitySave, _ButtonVisibilitySave, user_obj_local.userLevel);
+                _ButtonVisibilitySave = lvl.Item1;
                 return _ButtonVisibilitySave;
             }
             set
