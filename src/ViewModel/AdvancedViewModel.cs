@@ -348,7 +348,7 @@ namespace Configuratore_XC3.ViewModel
 
         public void ShowLoadPopup()
         {
-            if (user_obj_local.userLevel >= 3)
+            if (user_obj_local.userLevel >= (int)Class_user.Level.LEVEL_3)
             {
                 LoadDummy();
             }

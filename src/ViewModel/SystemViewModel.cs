@@ -319,7 +319,7 @@ namespace Configuratore_XC3.ViewModel
         public void ShowSpixCmdPopup() //no virtual needed because DelegateCommand is the caller and does not know about the runtime type
         {
             // if users are manager, no confirmation is requested
-            if (user_obj_local.userLevel < 3)
+            if (user_obj_local.userLevel < (int)GenericNet.Model.User_interface.Class_user.Level.LEVEL_3)
             {
                 SpixCmdPopupIsOpen = true;
             }
