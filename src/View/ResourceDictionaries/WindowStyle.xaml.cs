@@ -15,28 +15,28 @@ namespace GenericNet.View
 
         private void CloseClick(object sender, RoutedEventArgs e)
         {
-            var button = (Window)(((FrameworkElement)sender).TemplatedParent);
-            button.Close();
+            var window = (Window)(((FrameworkElement)sender).TemplatedParent);
+            window.Close();
         }
 
         private void MaximizeRestoreClick(object sender, RoutedEventArgs e)
         {
-            var button = (Window)(((FrameworkElement)sender).TemplatedParent);
+            var window = (Window)(((FrameworkElement)sender).TemplatedParent);
 
-            if (button.WindowState == WindowState.Normal)
+            if (window.WindowState == WindowState.Normal)
             {
-                button.WindowState = WindowState.Maximized;
+                window.WindowState = WindowState.Maximized;
             }
             else
             {
-                button.WindowState = WindowState.Normal;
+                window.WindowState = WindowState.Normal;
             }
         }
 
         private void MinimizeClick(object sender, RoutedEventArgs e)
         {
-            var button = (Window)(((FrameworkElement)sender).TemplatedParent);
-            button.WindowState = WindowState.Minimized;
+            var window = (Window)(((FrameworkElement)sender).TemplatedParent);
+            window.WindowState = WindowState.Minimized;
         }
     }
 }
