@@ -52,14 +52,15 @@ version CX3 FW: v 1 2.05 build
         public Cx3Device(string config)
         {
             Directory.CreateDirectory(dir);
-            string cfg = Path.Combine(dir, "cpu.cfg"), device = Device = Path.Combine(dir, "cx3");
+            string cfg = Path.Combine(dir, "cpu.cfg");
+            Device = Path.Combine(dir, "cx3");
             Port = Path.Combine(dir, "com");
-            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + device + " pty,raw,echo=0,link=" + Port) { UseShellExecute = false });
-            for (int i = 0; i < 200 && !(File.Exists(device) && File.Exists(Port)); i++) Thread.Sleep(50);
+            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Device + " pty,raw,echo=0,link=" + Port) { UseShellExecute = false });
+            for (int i = 0; i < 200 && !(File.Exists(Device) && File.Exists(Port)); i++) Thread.Sleep(50);
             if (config != null)
             {
                 File.WriteAllText(cfg, config);
-                simulator = Process.Start(new ProcessStartInfo("mono", "\"" + Simulator() + "\" \"" + device + "\" \"" + cfg + "\"")
+                simulator = Process.Start(new ProcessStartInfo("mono", "\"" + Simulator() + "\" \"" + Device + "\" \"" + cfg + "\"")
                 {
                     UseShellExecute = false,
                     RedirectStandardOutput = true
