@@ -20,13 +20,13 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_MST.K_TBL_BUS_SPEED)] = "SPIX_SPEED fftt";
-                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_SPEED)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_SPEED)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODE)] = "SPIX_MODE";
-                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEINP)] = "SPIX_MODE_INP";
-                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEINP)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEINP)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEOUT)] = "SPIX_MODE_OUT";
-                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEOUT)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_MST.K_TBL_BUS_MODEOUT)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     i = Convert.ToInt32(eKreg_MST.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -46,33 +46,33 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = "SPIX_REG";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = "SPIX_STATUS";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = "Reserved";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = "FAILSAFE_0";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = "FAILSAFE_1";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = "FAILSAFE_2";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = "FAILSAFE_3";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_M24_1_VALUE)] = "M24_1_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_M24_1_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_M24_2_VALUE)] = "M24_2_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_M24_2_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_M24_2_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = "PWM_DUTY_CYCLE_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = "ACTIVATION_TIME_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = "PWM_FREQ_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     i = Convert.ToInt32(eKreg_X2P.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -95,29 +95,29 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = "Reserved";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = "FAILSAFE_0";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = "FAILSAFE_1";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = "FAILSAFE_2";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = "FAILSAFE_3";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = "PWM_DUTY_CYCLE_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYCLE_VNQ)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = "ACTIVATION_TIME_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_ACTIVATION_TIME)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = "PWM_FREQ_VNQ";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_FREQ)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     i = Convert.ToInt32(eKreg_X2P.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -139,23 +139,23 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = "PWM_DUTY_CYTCLE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_PWM_DUTY_CYTCLE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = "FAILSAFE_0";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_0)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = "FAILSAFE_1";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = "FAILSAFE_2";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_2)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = "FAILSAFE_3";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_SLAVE_FAILSAFE_3)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_X2P.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     i = Convert.ToInt32(eKreg_X2P.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -178,34 +178,34 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_REG)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_STATUS)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_ANTIBOUNCING_TIME)] = "ANTIBOUNCING_TIME";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_ANTIBOUNCING_TIME)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_ANTIBOUNCING_TIME)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_EXTENSION_TIME)] = "EXTENSION_TIME";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_EXTENSION_TIME)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_EXTENSION_TIME)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE1)] = "Reserve1";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE2)] = "Reserve2";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE2)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_RESERVE2)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_1)] = "INPUTS_1";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_1)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_1)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_2)] = "INPUTS_2";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_2)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_INPUTS_2)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_SPECIAL_STATUS)] = "SPECIAL_STATUS";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_SPECIAL_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_SLAVE_SPECIAL_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = "M24_1_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_M24_2_VALUE)] = "M24_2_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_2_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_2_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     i = Convert.ToInt32(eKreg_SDI.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -224,31 +224,31 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_REG)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_STATUS)] = "";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_PWM_DUTY_CYTCLE)] = "PWM_DUTY_CYTCLE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_PWM_DUTY_CYTCLE)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_PWM_DUTY_CYTCLE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_0)] = "FAILSAFE_0";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_0)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_0)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_1)] = "FAILSAFE_1";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_2)] = "FAILSAFE_2";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_2)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_2)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_3)] = "FAILSAFE_3";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_3)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_SLAVE_FAILSAFE_3)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_M24_1_VALUE)] = "M24_1_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_M24_1_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDO.K_TBL_M24_2_VALUE)] = "M24_2_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_M24_2_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDO.K_TBL_M24_2_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     i = Convert.ToInt32(eKreg_SDO.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -268,13 +268,13 @@ namespace GenericNet.Model.Node
                     _RegsFlags = new UInt16[j];
 
                     _RegsDescr[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_REG)] = "SPIX_REG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_STATUS)] = "SPIX_STATUS";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEO.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEO.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEO.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     textCommonReg();
 
@@ -295,13 +295,13 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_REG)] = "SPIX_REG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_STATUS)] = "SPIX_STATUS";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEX.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SEX.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SEX.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 
                     i = Convert.ToInt32(eKreg_SEX.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
@@ -322,68 +322,68 @@ namespace GenericNet.Model.Node
                     textCommonReg();
 
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_REG)] = "SPIX_REG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_REG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_REG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_STATUS)] = "SPIX_STATUS";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_STATUS)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SPIX_STATUS)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_LOW_P24)] = "LOW_P24";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_LOW_P24)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_LOW_P24)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_CFG)] = "DAC 0 CONFIG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_CFG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_CFG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_CFG)] = "DAC 1 CONFIG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_CFG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_CFG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_CFG)] = "ADC 0 CONFIG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_CFG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_CFG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_CFG)] = "ADC 1 CONFIG";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_CFG)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_CFG)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_0)] = "DAC 0 FAILSAFE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_0)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_0)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_1)] = "DAC 1 FAILSAFE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_1)] = 4;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_FAILSAFE_1)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
 
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_P24_VALUE)] = "P24_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_P24_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_1_VALUE)] = "M24_1_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_1_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_2_VALUE)] = "M24_2_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_2_VALUE)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_M24_2_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS0)] = "SPECIAL_STATUS0";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS0)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS0)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS1)] = "SPECIAL_STATUS1";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS1)] = 2;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_SPECIAL_STATUS1)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Vcoef)] = "ANO0_Vcoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Vcoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Vcoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Voff)] = "ANO0_Voff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Voff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Voff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Ccoef)] = "ANO0_Ccoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Ccoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Ccoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Coff)] = "ANO0_Coff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Coff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO0_Coff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Vcoef)] = "ANO1_Vcoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Vcoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Vcoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Voff)] = "ANO1_Voff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Voff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Voff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Ccoef)] = "ANO1_Ccoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Ccoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Ccoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Coff)] = "ANO1_Coff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Coff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANO1_Coff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Vcoef)] = "ANI0_Vcoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Vcoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Vcoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Voff)] = "ANI0_Voff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Voff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Voff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Ccoef)] = "ANI0_Ccoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Ccoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Ccoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Coff)] = "ANI0_Coff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Coff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI0_Coff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Vcoef)] = "ANI1_Vcoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Vcoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Vcoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Voff)] = "ANI1_Voff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Voff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Voff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Ccoef)] = "ANI1_Ccoef";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Ccoef)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Ccoef)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
                     _RegsDescr[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Coff)] = "ANI1_Coff";
-                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Coff)] = 16;
+                    _RegsFlags[Convert.ToInt32(eKreg_SAIO.K_TBL_SLAVE_ANI1_Coff)] = (UInt16)EN_NODEREGS_Flags.CalibRegs;
 
                     i = Convert.ToInt32(eKreg_SAIO.REGISTERS_NUMBER);
                     while (i < _RegsDescr.Count() - 1)
