@@ -56,6 +56,9 @@ namespace GenericNet.Tests
 
             Assert.Null(cpu.check_response("099 0000 ", cpu, new Class_network(), new Class_node()));
             Assert.Equal(Class_CPU.EN_CPU_COMM_BUS._NOTPRESENT.ToString(), cpu.type_node);
+
+            cpu.DecodeCardType_sub(Class_CPU.EN_CPU_COMM_BUS.SERCOS, cpu);
+            Assert.Equal("CX10 - CPU Cx3 Sercos", cpu.description_node);
         }
     }
 }

@@ -38,12 +38,14 @@ namespace GenericNet.Tests
         public void TreeExportedToXmlImportsAsTheSameTree()
         {
             var tree = DeviceTree();
+            tree[0].Children[2].Name = "Line 'A' & <B>_2";
             string file = Path.Combine(dir, "tree.xml");
             new XML_library().exportToXml(tree, file);
 
             var imported = new XML_library().Import_XML_tree(file, new ObservableCollection<TreeViewItemNode>());
 
             Assert.Equal(tree[0].Name, imported[0].Name);
+            Assert.Equal("Line 'A' & <B>_2", imported[0].Children[2].Name);
             Assert.Equal("ME3-0004-DL_3", imported[0].Children[2].Children[0].Name);
             Assert.True(new TreeUtils().CompareTreeNodes(tree[0], imported[0]).Item1);
         }
@@ -56,6 +58,7 @@ namespace GenericNet.Tests
             new Class_IOFile().ExportToCSV(tree, file);
 
             var imported = new Class_IOFile().Import_CSV_tree(file, new ObservableCollection<TreeViewItemNode>());
+            File.AppendAllText(file, ""); // the import closes the file again
 
             Assert.Equal(new[] { "N0*Master_0", "N0*ME3-0800-DC_1", "N0*CX99-0-0_2", "N2*ME3-0004-DL_3" }, File.ReadAllLines(file));
             Assert.Equal(3, imported[0].Children.Count);
@@ -101,6 +104,16 @@ namespace GenericNet.Tests
             otherDummy.Children.Add(new TreeViewItemNode { Name = "Dummy_5" });
             Assert.True(utils.compare_lst_dummy(dummy, otherDummy));
             Assert.False(utils.compare_lst_dummy(dummy, dummy));
+            var fewer = DeviceTree()[0];
+            fewer.Children.RemoveAt(2);
+            fewer.Children.Add(new TreeViewItemNode { Name = "Dummy_5" });
+            Assert.True(utils.compare_lst_dummy(dummy, fewer));
+
+            // dummies take no position: a tree with one in between equals the tree without it
+            var withDummy = DeviceTree()[0];
+            withDummy.Children.Insert(1, new TreeViewItemNode { Name = "Dummy_4" });
+            Assert.True(utils.CompareTreeNodes(withDummy, device).Item1);
+            Assert.True(utils.CompareTreeNodes(device, withDummy).Item1);
         }
 
         [Fact]

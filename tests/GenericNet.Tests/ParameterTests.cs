@@ -136,6 +136,7 @@ namespace GenericNet.Tests
             Assert.Equal("ID", node._RegsDescr[0]);
             Assert.Equal("ANTIBOUNCING_TIME", node._RegsDescr[(int)Class_node.eKreg_SDI.K_TBL_SLAVE_ANTIBOUNCING_TIME]);
             Assert.Equal(2, node._RegsFlags[(int)Class_node.eKreg_common.K_TBL_REG_STATUS]);
+            Assert.Equal(2, node._RegsFlags[(int)Class_node.eKreg_SDI.K_TBL_M24_1_VALUE]);
 
             node.LoadNode(2, new Model.Network.Class_network.spix_member { ID = Model.Network.EN_SPIX_ID_DEVICE.X2P });
             Assert.Equal("PWM_FREQ_VNQ", node._RegsDescr[(int)Class_node.eKreg_X2P.K_TBL_PWM_FREQ]);

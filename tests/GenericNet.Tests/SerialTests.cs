@@ -39,6 +39,7 @@ namespace GenericNet.Tests
                 Assert.Equal("ME3-0004-DL_3", tree.Children[2].Children[0].Name);
                 Assert.Equal("CX03 - CPU : CanOpen", Cpu.Type);
                 Assert.Equal(4, Cpu.NumberOfNodes);
+                System.IO.File.AppendAllText("nodes_name.xml", ""); // the name list read at the scan is closed again
                 Assert.Equal("0005001000000000", cpu.GetDummyString(answer, dev.Port, cpu, new Class_network(), new ObservableCollection<TreeViewItemNode>(), new Class_node(), tree));
             }
         }
@@ -74,6 +75,7 @@ namespace GenericNet.Tests
             {
                 dev.Answer("?");
                 Assert.Equal(Tuple.Create("0", ""), dev.Sc.ReadParam("1", "H000D", false));
+                Assert.Equal("", dev.Sc.WriteParam("1", "H000D", "200", false));
             }
         }
 
@@ -145,6 +147,15 @@ namespace GenericNet.Tests
                     "ME3-0004-DL_3", null, null, null, output, dev.Sc, net, "", "", "", "");
                 Assert.Equal(new[] { 0, 1, 0, 1 }, outputs.Select(r => r[0].PictureID));
                 Assert.Equal("SEND_BUTTON3", outputs[3][0].NameButton);
+            }
+            // a CPU that answers another command's reply: the read fails instead of showing the last status again
+            using (var dev = new Cx3Device(null))
+            {
+                dev.Answer("6 0000 0000 0000 0000");
+                Class_node node = new Class_node { FirstDigitalStatus = "0", LenghtDigitalStatus = "8", DigitalIOStatus = new string('1', 16) };
+                Assert.ThrowsAny<Exception>(() => InputStatus(dev, new Class_network(), node));
+                Assert.ThrowsAny<Exception>(() => new TreeUtils().getStatusNode(new ObservableCollection<List<Class_DigitalInput>>(), new ObservableCollection<List<Class_DigitalOutput>>(),
+                    new ObservableCollection<List<AnalogReadValues>>(), "ME3-0004-DL_3", null, null, null, node, dev.Sc, new Class_network(), "", "", "", ""));
             }
         }
 
@@ -252,6 +263,13 @@ namespace GenericNet.Tests
                 Assert.Equal("LINE-2", back["ExtName"]);
                 Assert.Equal("8", back["ProcImg_NOut"]);
                 Assert.Equal("00:11:22:33:44:55", back["Board_MacAddress"]);
+
+                // the name field holds 16 characters; a longer name must not shift the fields behind it
+                dict["ExtName"] = "CONVEYOR-LINE-0012";
+                dev.Sc.writeParam_CPU(cpu, dict, false);
+                back = dev.Sc.ReadParam_CPU(cpu, false);
+                Assert.Equal("CONVEYOR-LINE-00", back["ExtName"]);
+                Assert.Equal("8", back["ProcImg_NOut"]);
             }
         }
 

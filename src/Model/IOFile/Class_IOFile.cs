@@ -321,6 +321,7 @@ namespace Configuratore_XC3.Model.IOFile
                 }
 
             }
+            sr.Close();
             res = new ObservableCollection<TreeViewItemNode>(
             new[] { tr });
             return res;

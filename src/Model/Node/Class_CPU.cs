@@ -550,7 +550,7 @@ namespace GenericNet.Model.Node
                 case EN_CPU_COMM_BUS.SERCOS:
                     processor.type_node = EN_CPU_COMM_BUS.SERCOS.ToString();
                     processor.name_node = "CX10 - CPU : Sercos";
-                    processor.description_node = "CX09 - CPU Cx3 Sercos";
+                    processor.description_node = "CX10 - CPU Cx3 Sercos";
                     break;
                 default:
                     processor.type_node = EN_CPU_COMM_BUS._NOTPRESENT.ToString();

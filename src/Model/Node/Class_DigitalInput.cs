@@ -68,6 +68,7 @@ namespace GenericNet.Model.Node
                     lstr = "";  
                 }  
             }  
+            else throw new Exception("IOReadInp failed: " + returnvalue);  
 
             char c;  
             int pos;  

@@ -69,6 +69,7 @@ namespace GenericNet.Model.Node
                     lstr = "";  
                 }  
             }  
+            else throw new Exception("IOReadOut failed: " + returnvalue);  
             
             char c;  
             int pos;  

@@ -203,7 +203,7 @@ namespace GenericNet.Model.Node
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_P24_VALUE)] = "P24_VALUE";
                     _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_P24_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = "M24_1_VALUE";
-                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.ConfigReg;
+                    _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_1_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
                     _RegsDescr[Convert.ToInt32(eKreg_SDI.K_TBL_M24_2_VALUE)] = "M24_2_VALUE";
                     _RegsFlags[Convert.ToInt32(eKreg_SDI.K_TBL_M24_2_VALUE)] = (UInt16)EN_NODEREGS_Flags.StatusReg;
 

@@ -776,13 +776,14 @@ namespace GenericNet.Model.Serial_communication
                         NodeRd = Convert.ToInt16(rxBuf.Substring(7, 4), 16);
                         AddRd = Convert.ToInt16(rxBuf.Substring(12, 4), 16);
                         ValRd = Convert.ToInt16(rxBuf.Substring(17, 4), 16);
+                        return ValRd.ToString();
                     }
                 }
                 catch (Exception)
                 {
                 }
             }
-            return ValRd.ToString();
+            return "";
         }
 
 
@@ -1011,7 +1012,7 @@ namespace GenericNet.Model.Serial_communication
             }
             txBuf += str_temp;
             str_temp = "";
-            txBuf += utility.StrNStrg(dict["ExtName"].Trim(), 16);
+            txBuf += utility.StrNStrg(dict["ExtName"].Trim(), 16).Substring(0, 16);
             txBuf += Str4Hex(CPU._Flags);
             txBuf += Str4Hex(Convert.ToInt32(dict["ProcImg_NOut"]));
             txBuf += Str4Hex(Convert.ToInt32(dict["ProcImg_NInp"]));

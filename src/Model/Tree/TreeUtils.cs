@@ -55,18 +55,26 @@ namespace GenericNet.Model.Tree
             {
                 lst_node1.Clear();
                 lst_node2.Clear();
+                List<TreeViewItemNode> children1 = new List<TreeViewItemNode>();
+                List<TreeViewItemNode> children2 = new List<TreeViewItemNode>();
 
 
                 for (int i = 0; i < tn1.Children.Count; i++)
                 {
                     if (!tn1.Children[i].Name.Split('_')[0].Contains("Dummy"))
+                    {
                         lst_node1.Add(tn1.Children[i].Name.Split('_')[0]);
+                        children1.Add(tn1.Children[i]);
+                    }
                 }
 
                 for (int i = 0; i < tn2.Children.Count; i++)
                 {
                     if (!tn2.Children[i].Name.Split('_')[0].Contains("Dummy"))
+                    {
                         lst_node2.Add(tn2.Children[i].Name.Split('_')[0]);
+                        children2.Add(tn2.Children[i]);
+                    }
                 }
 
                 if (lst_node1.Count() != lst_node2.Count()) { return false; }
@@ -80,9 +88,9 @@ namespace GenericNet.Model.Tree
                             return false;
                         }
                     }
-                    for (int i = 0; i < tn1.Children.Count; i++)
+                    for (int i = 0; i < children1.Count; i++)
                     {
-                        if (!CompareRecursiveTree(tn1.Children[i], tn2.Children[i]))
+                        if (!CompareRecursiveTree(children1[i], children2[i]))
                         {
                             return false;
                         }
@@ -127,16 +135,24 @@ namespace GenericNet.Model.Tree
 
                 lst_node1.Clear();
                 lst_node2.Clear();
+                List<TreeViewItemNode> children1 = new List<TreeViewItemNode>();
+                List<TreeViewItemNode> children2 = new List<TreeViewItemNode>();
                 for (int i = 0; i < tn1.Children.Count; i++)
                 {
                     if (!tn1.Children[i].Name.Split('_')[0].Contains("Dummy"))
+                    {
                         lst_node1.Add(tn1.Children[i].Name.Split('_')[0]);
+                        children1.Add(tn1.Children[i]);
+                    }
                 }
 
                 for (int i = 0; i < tn2.Children.Count; i++)
                 {
                     if (!tn2.Children[i].Name.Split('_')[0].Contains("Dummy"))
+                    {
                         lst_node2.Add(tn2.Children[i].Name.Split('_')[0]);
+                        children2.Add(tn2.Children[i]);
+                    }
                 }
 
                 if (lst_node1.Count() != lst_node2.Count())
@@ -174,15 +190,15 @@ namespace GenericNet.Model.Tree
                         }
                     }
 
-                    for (int i = 0; i < tn1.Children.Count; i++)
+                    for (int i = 0; i < children1.Count; i++)
                     {
                         /// recursion function started
                         
-                        if (!CompareRecursiveTree(tn1.Children[i], tn2.Children[i]))
+                        if (!CompareRecursiveTree(children1[i], children2[i]))
                         {
-                            lst_node_string[0] = tn1.Children[i].Name.Split('_')[0];
+                            lst_node_string[0] = children1[i].Name.Split('_')[0];
                             lst_node_err[0] = i;
-                            lst_node_string[1] = tn2.Children[i].Name.Split('_')[0];
+                            lst_node_string[1] = children2[i].Name.Split('_')[0];
                             lst_node_err[1] = i;
                             return Tuple.Create(false, lst_node_string, lst_node_err);
                         }
@@ -583,7 +599,7 @@ namespace GenericNet.Model.Tree
             }
             catch (Exception)
             {
-                return Tuple.Create(i, this);
+                throw;
             }
         }
 
@@ -802,19 +818,22 @@ namespace GenericNet.Model.Tree
             } 
             else
             {
-                if (tn1.Name.Contains("Dummy"))
+                if (tn1 != null && tn1.Name.Contains("Dummy"))
                 {
                     lst_dummy1.Add(tn1.Name);
                 }
 
-                if (tn2.Name.Contains("Dummy"))
+                if (tn2 != null && tn2.Name.Contains("Dummy"))
                 {
                     lst_dummy2.Add(tn2.Name);
                 }
 
-                for (int i = 0; i < tn1.Children.Count; i++)
+                // each tree gives its own dummies: a child the other tree lacks is paired with null
+                int count1 = tn1 == null ? 0 : tn1.Children.Count;
+                int count2 = tn2 == null ? 0 : tn2.Children.Count;
+                for (int i = 0; i < Math.Max(count1, count2); i++)
                 {
-                    GetRecursiveDummy(tn1.Children[i], tn2.Children[i]);
+                    GetRecursiveDummy(i < count1 ? tn1.Children[i] : null, i < count2 ? tn2.Children[i] : null);
                 }            
             }
         }
@@ -862,6 +881,7 @@ namespace GenericNet.Model.Tree
             catch (Exception)
             {
                 tcount = 0;
+                throw;
             }
             
             if (Cmd_End)

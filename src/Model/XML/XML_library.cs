@@ -7,6 +7,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.IO;
+using System.Security;
 using System.Windows;
 using Configuratore_XC3.Model.Tree;
 using Configuratore_XC3.Model.Common;
@@ -80,6 +81,7 @@ namespace GenericNet.Model.XML
                         break;
                 }
             }
+            reader.Close();
             return dictXML;
         }
 
@@ -93,7 +95,7 @@ namespace GenericNet.Model.XML
             // root node
             foreach (var node in tv)
             {
-                sr.WriteLine("<node text='" + node.Name + "'>");
+                sr.WriteLine("<node text='" + SecurityElement.Escape(node.Name) + "'>");
                 TreeViewItemNode[] tnc = node.Children.OfType<TreeViewItemNode>().ToArray();
                 saveNode(tnc, sr);
                 sr.WriteLine("</node>");
@@ -186,13 +188,13 @@ namespace GenericNet.Model.XML
 
                 if (node.Children.Count > 0)
                 {
-                    sr.WriteLine("<node text='" + node.Name + "'>");
+                    sr.WriteLine("<node text='" + SecurityElement.Escape(node.Name) + "'>");
 
                     saveNode(node.Children.OfType<TreeViewItemNode>().ToArray(), sr);
                     sr.WriteLine("</node>");
                 }
                 else
-                    sr.WriteLine("<node text='" + node.Name + "'/>");
+                    sr.WriteLine("<node text='" + SecurityElement.Escape(node.Name) + "'/>");
             }
         }
 
@@ -216,7 +218,7 @@ namespace GenericNet.Model.XML
                         TreeViewItemNode t = new TreeViewItemNode();
                         t.Name = textNode.Value;
                         treeNode.Children.Add(t);
-                        lst_items.Add(treeNode);
+                        lst_items.Add(t);
                         break;
                 }
             }
@@ -242,7 +244,7 @@ namespace GenericNet.Model.XML
                         TreeViewItemNode t = new TreeViewItemNode();
                         t.Name = textNode.Value;
                         treeNode.Children.Add(t);
-                        lst_items.Add(treeNode);
+                        lst_items.Add(t);
                         break;
                 }
             }
@@ -1035,7 +1037,7 @@ namespace GenericNet.Model.XML
             sr.Close();
 
 
-            return false;
+            return true;
 
 
         }
@@ -1059,7 +1061,7 @@ namespace GenericNet.Model.XML
             sr.Close();
 
 
-            return false;
+            return true;
 
 
         }
