@@ -448,14 +448,16 @@ namespace Configuratore_XC3.ViewModel
         public void SaveDummy()
         {
             VisibilityExportPopupDummy = true;
-            ExportDummyNodes();
+            if (!ExportDummyNodes())
+                return;
             CurrentOperator = "Current operation: List dummy nodes saved";
             logger.Debug("Dummy configuration saved");
         }
         //metodo per importare i nodi dummy
         public void ImportDummy()
         {
-            ImportDG();
+            if (!ImportDG())
+                return;
             CurrentOperator = "Current operation: List dummy nodes imported";
             logger.Debug("Import dummy configuration");
         }
@@ -497,7 +499,7 @@ namespace Configuratore_XC3.ViewModel
             }
         }
 
-        private void ExportDummyNodes()
+        private bool ExportDummyNodes()
         {
             var dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.FileName = "c:\\"; // Default file name
@@ -538,9 +540,10 @@ namespace Configuratore_XC3.ViewModel
                 }
                 logger.Debug("Export dummy configuration");
             }
+            return result == true;
         }
 
-        private void ImportDG()
+        private bool ImportDG()
         {
             var dlg = new Microsoft.Win32.OpenFileDialog();
             dlg.FileName = "c:\\"; // Default file name
@@ -582,6 +585,7 @@ namespace Configuratore_XC3.ViewModel
                     extract_info_from_list(tmp);
                 }
             }
+            return result == true;
         }
 
 
@@ -596,6 +600,8 @@ namespace Configuratore_XC3.ViewModel
                 {
                     tmp.Clear();
                     tmp = dummyUtils.AddItem(lst[i].Split(';')[0], lst[i].Split(';')[1], lst[i].Split(';')[2], lst[i].Split(';')[3], tmp);
+                    if (tmp.Count == 0)     // line refused by AddItem, which told the user why
+                        continue;
                     DummyNode a = new DummyNode();
                     a.Addr = tmp[0];
                     a.AddrHoleContent = tmp[1];

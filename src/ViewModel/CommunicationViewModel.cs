@@ -695,6 +695,7 @@ namespace Configuratore_XC3.ViewModel
             }
             catch (Exception e)
             {
+                FeedbackText = "CPU data not saved: the numbers of bytes must be numbers";
                 return;
             }
 
@@ -709,6 +710,7 @@ namespace Configuratore_XC3.ViewModel
             else
             {    
                 MessageBox.Show("The Ip is not valid, each field must be between 0 and 255");
+                return;
             }
 
 
@@ -720,6 +722,7 @@ namespace Configuratore_XC3.ViewModel
             else
             {
                 MessageBox.Show("The Ip is not valid, each field must be between 0 and 255");
+                return;
             }
 
 
@@ -731,6 +734,7 @@ namespace Configuratore_XC3.ViewModel
             else
             {
                 MessageBox.Show("The Ip is not valid, each field must be between 0 and 255");
+                return;
             }
 
 
@@ -749,17 +753,21 @@ namespace Configuratore_XC3.ViewModel
             CPU._Oem_Pwd = CpuParameters["Oem_Pwd"];
             CPU._Flags = Convert.ToUInt16(CpuParameters["Flags"]);
             // write data in the CPU's memory 
-            serialCommunication.writeParam_CPU(CPU, CpuParameters, EnableLog);
+            bool written = serialCommunication.writeParam_CPU(CPU, CpuParameters, EnableLog);
 
             //store config
-            StoreCX3();
+            if (!StoreCX3() || !written)
+            {
+                FeedbackText = "Error: CPU data not saved";
+                return;
+            }
 
             logger.Debug("CPU data saved");
             FeedbackText = "CPU data saved";
 
         }
 
-        public void StoreCX3()
+        public bool StoreCX3()
         {
             // Store configuration - version with a button
             bool isStored = serialCommunication.EEPROM_save(EnableLog);
@@ -769,6 +777,7 @@ namespace Configuratore_XC3.ViewModel
             }
             logger.Debug("Saving configuration on CPU");
             // end store config for cx3
+            return isStored;
         }
 
         public void clearParameters()

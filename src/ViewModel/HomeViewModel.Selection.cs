@@ -340,9 +340,10 @@ namespace GenericNet.ViewModel
                 refresh_IO();
                 Cursor = Cursors.Arrow;
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 Cursor = Cursors.Arrow;
+                writeFeedback = "Error reading the node: " + e.Message;
             }            
         }
 
@@ -434,8 +435,10 @@ namespace GenericNet.ViewModel
 
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                StatusGrid.Clear();
+                writeFeedback = "Error reading the I/O status: " + e.Message;
             }
         }
 

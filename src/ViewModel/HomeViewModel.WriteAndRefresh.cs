@@ -463,6 +463,7 @@ namespace GenericNet.ViewModel
 			{
 				MessageBox.Show("Error in the configuration storing operation");
 				logger.Debug("ERROR: Failed to save CPU configuration on EEPROM");
+				return;
 			}
 			logger.Debug("CPU configuration succesfully stored on EEPROM");
 		}
@@ -763,8 +764,19 @@ namespace GenericNet.ViewModel
 
 		private void timerTree_Tick(object sender, EventArgs e)
 		{
+			// shows the last refresh, unless the refresh thread is still replacing treeData and nodeData
+			if (Monitor.TryEnter(refreshTreeLock))
+			{
+				try
+				{
+					CopyDataToGraphicTree();
+				}
+				finally
+				{
+					Monitor.Exit(refreshTreeLock);
+				}
+			}
 			Refresh_tree();
-			CopyDataToGraphicTree();
 		}
 
 		private void timer_cpu_Tick(object sender, EventArgs e)

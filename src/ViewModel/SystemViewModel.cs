@@ -352,14 +352,16 @@ namespace Configuratore_XC3.ViewModel
                     if (sack == 11)
                     {
                         int errType = Convert.ToInt16(sCmd.Substring(2, 4), 16);
+                        logger.Debug("Run PLC");
+                        return;
                     }
-                    logger.Debug("Run PLC");
                 }
             }
             catch (Exception)
             {
 
             }
+            MessageBox.Show("Error in the run command");
         }
 
         public void ExChangeIOS()
@@ -394,14 +396,16 @@ namespace Configuratore_XC3.ViewModel
                     if (sack == 11)
                     {
                         int errType = Convert.ToInt16(sCmd.Substring(2, 4), 16);
+                        logger.Debug("Disconnect PLC");
+                        return;
                     }
-                    logger.Debug("Disconnect PLC");
                 }
             }
             catch (Exception)
             {
 
             }
+            MessageBox.Show("Error in the PLC disconnect command");
         }
 
         public void ConnectPLC()
@@ -415,14 +419,16 @@ namespace Configuratore_XC3.ViewModel
                     if (sack == 11)
                     {
                         int errType = Convert.ToInt16(sCmd.Substring(2, 4), 16);
+                        logger.Debug("Connect PLC");
+                        return;
                     }
-                    logger.Debug("Connect PLC");
                 }
             }
             catch (Exception)
             {
 
             }
+            MessageBox.Show("Error in the PLC connect command");
 
         }
 
@@ -608,12 +614,14 @@ namespace Configuratore_XC3.ViewModel
 
         public void LoadCX3()
         {
-            CxConfig = serialCommunication.EEPROM_load(CxConfig, EnableLog);
-            if (CxConfig == null || CxConfig.CxConfig == null)
+            // loaded into a new image: a failed load keeps the configuration held before
+            Configuratore_XC3.Model.Node.Class_params loaded = serialCommunication.EEPROM_load(new Configuratore_XC3.Model.Node.Class_params(), EnableLog);
+            if (loaded == null || loaded.CxConfig == null)
             {
                 MessageBox.Show("Error in the loading configuration operation");
                 return;
             }
+            CxConfig = loaded;
             CxConfig.decode();
             serialCommunication.ReadParam_CPU(CPU, EnableLog);
             MessageBox.Show("Load succesfully executed");

@@ -300,6 +300,21 @@ namespace GenericNet.Tests
                 Assert.Equal("4", page.NBytesInput);
                 Assert.Equal("CPU data loaded", page.FeedbackText);
                 Assert.Equal("6", dev.Sc.ReadParam_CPU(new Class_CPU(), false)["Flags"]);
+
+                page.NBytesInput = "four";
+                page.saveParam();
+                Assert.Equal("CPU data not saved: the numbers of bytes must be numbers", page.FeedbackText);
+
+                // a CPU that answers the write with its parameters, not with the D2 acknowledge: nothing is reported saved
+                string parameters = dev.Sc.send_cmd("D 0001 : nCx Config Read");
+                using (var faulty = new Cx3Device(null))
+                {
+                    faulty.Answer(parameters);
+                    var other = new CommunicationViewModel(new ObservableCollection<Dictionary<string, string>>(), net, new UserManagement(), faulty.Sc, "User", new MainViewModel());
+                    other.readParam();
+                    other.saveParam();
+                    Assert.Equal("Error: CPU data not saved", other.FeedbackText);
+                }
             }
         }
     }

@@ -975,7 +975,7 @@ namespace GenericNet.Model.Serial_communication
             }
         }
 
-        public void writeParam_CPU(GenericNet.Model.Node.Class_CPU CPU, Dictionary<string, string> dict, bool check_log)
+        public bool writeParam_CPU(GenericNet.Model.Node.Class_CPU CPU, Dictionary<string, string> dict, bool check_log)
         {
             string rxBuf, txBuf;
 
@@ -1044,6 +1044,8 @@ namespace GenericNet.Model.Serial_communication
                 {
                 }
             }
+            // the CPU acknowledges the write with D2
+            return (msg == 13) && (err == 2);
         }
 
 
